@@ -1,0 +1,104 @@
+// Stand-in for the Google Mobile Ads SDK (ads are not rebuilt): an ad loads when its unit ID is set, "shows" by logging and is watched to the end.
+using System;
+using UnityEngine;
+
+namespace GoogleMobileAds.Api
+{
+    public static class MobileAds
+    {
+        public static void Initialize(string appId) { }
+    }
+
+    public class AdRequest
+    {
+        public class Builder
+        {
+            public AdRequest Build() { return new AdRequest(); }
+        }
+    }
+
+    public class AdSize
+    {
+        public static readonly AdSize SmartBanner = new AdSize();
+    }
+
+    public enum AdPosition { Bottom }
+
+    public class Reward : EventArgs { }
+
+    public class BannerView
+    {
+        readonly string id;
+        bool loaded;
+        public event EventHandler<EventArgs> OnAdLoaded;
+
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position) { id = adUnitId; }
+
+        public void LoadAd(AdRequest request)
+        {
+            if (string.IsNullOrEmpty(id)) return;
+            loaded = true;
+            AdCallbacks.Raise(OnAdLoaded, h => h(this, EventArgs.Empty));
+        }
+
+        public void Show() { if (loaded) Debug.Log("[admob] banner shown: " + id); }
+    }
+
+    public class InterstitialAd
+    {
+        readonly string id;
+        bool loaded;
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        public InterstitialAd(string adUnitId) { id = adUnitId; }
+
+        public void LoadAd(AdRequest request) { loaded = !string.IsNullOrEmpty(id); }
+        public bool IsLoaded() { return loaded; }
+
+        public void Show()
+        {
+            if (!loaded) return;
+            loaded = false;
+            Debug.Log("[admob] interstitial shown: " + id);
+            AdCallbacks.Raise(OnAdClosed, h => h(this, EventArgs.Empty));
+        }
+    }
+
+    /// <summary>One shared instance; a shown video must be loaded again.</summary>
+    public class RewardBasedVideoAd
+    {
+        public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
+        string id;
+        public event EventHandler<Reward> OnAdRewarded;
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        public void LoadAd(AdRequest request, string adUnitId) { id = adUnitId; }
+        public bool IsLoaded() { return !string.IsNullOrEmpty(id); }
+
+        public void Show()
+        {
+            if (!IsLoaded()) return;
+            Debug.Log("[admob] rewarded video shown: " + id);
+            id = null;
+            AdCallbacks.Raise(OnAdRewarded, h => h(this, new Reward()));
+            AdCallbacks.Raise(OnAdClosed, h => h(this, EventArgs.Empty));
+        }
+    }
+}
+
+namespace GoogleMobileAds
+{
+    /// <summary>
+    /// Raises an SDK event for every ad stand-in, skipping handlers whose target is a destroyed engine
+    /// object: the host resets its engine between runs while the SDKs' shared objects stay.
+    /// </summary>
+    internal static class AdCallbacks
+    {
+        internal static void Raise<T>(T handlers, Action<T> call) where T : Delegate
+        {
+            if (handlers == null) return;
+            foreach (T handler in handlers.GetInvocationList())
+                if (!(handler.Target is UnityEngine.Object owner) || owner) call(handler);
+        }
+    }
+}
