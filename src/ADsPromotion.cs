@@ -15,11 +15,14 @@ public class ADsPromotion : MonoBehaviour
         // before its object is switched on.
         Controller.instance.bannerReady.AddListener(ShowBanner);
         Controller.instance.videoReady.AddListener(ShowVideo);
+        Controller.instance.iconReady.AddListener(ShowIcon);
+        Controller.instance.metadataReady.AddListener(MetadataReady);
         Controller.instance.Init("com.lormetix.knifefruit");
         // Activation does not depend on ShowBanner succeeding; with no texture the banner is still
         // shown, holding its previous sprite.
         Controller.instance.bannerReady.AddListener(ActiveBanner);
         Controller.instance.videoReady.AddListener(ActiveVideo);
+        Controller.instance.iconReady.AddListener(ActiveIcon);
     }
 
 
