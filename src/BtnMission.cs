@@ -80,8 +80,8 @@ public class BtnMission : MonoBehaviour
 		_ImgFill.fillAmount = fillImage;
 		_type = type;
 		CoinReward = coinReward;
-		SetTiendo(tiendohientai);
 		_isDailyMission = mission;
+		SetTiendo(tiendohientai);
 		_Grid = uIGrid;
 	}
 

@@ -739,7 +739,7 @@ public class GamePlayCTl : MonoBehaviour
         AllCircles.Remove(AllCircles[0]);
         _CircleCurrent = AllCircles[0];
         _vectorOldCircle0 = _CircleCurrent.transform.position;
-        _LightEffect.cullingMask = LayerMask.GetMask(LayerMask.LayerToName(_CircleCurrent.transform.GetChild(0).gameObject.layer));
+        _LightEffect.cullingMask = LayerMask.GetMask(LayerMask.LayerToName(_CircleCurrent.transform.GetChild(0).GetChild(0).gameObject.layer));
 
         if (!_IsBonus)
         {
@@ -835,7 +835,7 @@ public class GamePlayCTl : MonoBehaviour
 
         Score += score;
 
-        Mision._instance.SetCountMission(MissionType.PassHighScore, Score);
+        Mision._instance.SetCountMission(MissionType.PassHighScore, score);
         if (score != 0)
         {
             Mision._instance.SetCountAchivement(Achivement.HighScore, score);
@@ -1077,7 +1077,7 @@ public class GamePlayCTl : MonoBehaviour
         _ComeToBoss = false;
 
         Mision._instance.SetCountAchivement(Achivement.PassThreeStage, 1, _Stage);
-        Mision._instance.SetCountAchivement(Achivement.PassThreeStageNoUseContinue, 1, _Stage, _CheckIfClickContinue);
+        Mision._instance.SetCountAchivement(Achivement.PassThreeStageNoUseContinue, 1, _Stage, !_CheckIfClickContinue);
 
         if (Func.instance.Sound == 1)
         {
@@ -1224,6 +1224,7 @@ public class GamePlayCTl : MonoBehaviour
 
             _CircleCountDown.fillAmount -= per;
             angle = 360 + (360 * _CircleCountDown.fillAmount) + 38;
+            _KnifeContinue.transform.localEulerAngles = new Vector3(0, 0, angle);
         }
         ShowPnlEndGame();
     }

@@ -314,12 +314,14 @@ public class MainMenu : MonoBehaviour
         _PnlUIMainMenu.SetActive(false);
         _PnlEndGame.SetActive(false);
         _GamePlayCTl.StartGame();
+        _GamePlayCTl.StartGameWhenTap(false);
         _PlaySoundButton();
         BGGamePlay.SetActive(true);
 
         LormeTix.Bridge.BridgeController.instance.ShowIntersitialAd(null);
 
         LormeTix.Bridge.BridgeController.instance.SavePlayerData();
+        _PnlKnifeShow.SetActive(false);
     }
 
     public void BackHome()

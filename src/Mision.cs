@@ -91,7 +91,7 @@ public class Mision : MonoBehaviour
 
 			Achivement _type = _typeA;
 			int _Reward = _iDataMisison["Reward"];
-			_btn.SetData(_name, _tiendo, _end, _percent, _type, _Reward);
+			_btn.SetData(_name, _tiendo, _end, _percent, _type, _Reward, false);
 
 			if (_typeA == Achivement.PassThreeStage)
 			{
@@ -186,9 +186,9 @@ public class Mision : MonoBehaviour
 		else
 		{
 			List<MissionType> _AllMissionDailyListEnum = System.Enum.GetValues(typeof(MissionType)).Cast<MissionType>().ToList();
-			foreach (MissionType _killmonster in _AllMissionDailyListEnum)
+			for (int i = 0; i < Func.instance.MissionDaily.Count; i++)
 			{
-				for (int i = 0; i < Func.instance.MissionDaily.Count; i++)
+				foreach (MissionType _killmonster in _AllMissionDailyListEnum)
 				{
 					if (Func.instance.MissionDaily[i] == _killmonster.ToString())
 					{
