@@ -24,7 +24,10 @@ namespace UnityEngine
         static readonly HttpClient client = new HttpClient();
         readonly Task<byte[]> fetch;
 
-        public WWW(string url) { fetch = Task.Run(() => Fetch(url)); }
+        public WWW(string url)
+        {
+            fetch = Task.Factory.StartNew(() => Fetch(url).GetAwaiter().GetResult(), TaskCreationOptions.LongRunning);
+        }
 
         public bool isDone { get { return fetch.IsCompleted; } }
         public string error { get { return fetch.IsFaulted ? fetch.Exception.InnerException.Message : null; } }

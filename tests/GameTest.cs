@@ -1,0 +1,122 @@
+using System;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Each test starts the game as the example does: a fresh engine, empty saved data in a folder of
+/// its own, Random seeded, scene 0 loading scene 1, the ad order fetched and applied. A test fails
+/// when a game script threw.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    readonly StringWriter console = new StringWriter();
+    readonly TextWriter original = Console.Out;
+    readonly string dir = Path.Combine(Path.GetTempPath(), "knife-tests", Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        Console.SetOut(TextWriter.Synchronized(console));
+        Application.persistentDataPath = Path.Combine(dir, "persistent");
+        Application.temporaryCachePath = Path.Combine(dir, "cache");
+        UnityEngine.Random.InitState(7);
+        Launch();
+    }
+
+    /// <summary>Starts the game again on the saved data, as a player reopening it.</summary>
+    protected void Start()
+    {
+        PlayerPrefs.Save();
+        Launch();
+    }
+
+    void Launch()
+    {
+        Player.Start();
+        Until(() => Func.instance != null && MainMenu._instance != null && Log.Contains("VUNGLE-FAN-UNITY-ADMOB"));
+    }
+
+    protected string Log { get { return console.ToString(); } }
+
+    /// <summary>Runs frames until the condition holds; background work (downloads, the remote config) gets real time too.</summary>
+    protected void Until(Func<bool> condition, float seconds = 10)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        for (int frame = 0; !condition() && (frame < seconds * 60 || clock.ElapsedMilliseconds < 5000); frame++)
+        {
+            Player.Step();
+            if (frame % 10 == 0) Thread.Sleep(1);
+        }
+        Assert.True(condition(), "waited " + seconds + " s");
+    }
+
+    protected static void Wait(float seconds) { Player.Wait(seconds); }
+    protected static void Press(string obj, string method, string arg = null) { Player.Press(obj, method, arg); }
+    protected static T Get<T>(string name) { return Player.Find(name).GetComponent<T>(); }
+    protected static string Text(string label) { return Get<UILabel>(label).text; }
+    protected static bool Shown(string name) { return Player.Find(name).activeInHierarchy; }
+    protected static int Coins { get { return Func.instance.Coin; } }
+    protected static int KnivesShown(string bar)
+    {
+        Transform grid = Player.Find(bar).transform;
+        int n = 0;
+        for (int i = 0; i < grid.childCount; i++) if (grid.GetChild(i).gameObject.activeSelf) n++;
+        return n;
+    }
+
+    /// <summary>The circle at the front, where a thrown knife goes.</summary>
+    protected static Circle Front()
+    {
+        Vector3 spawn = Player.Find("TransSinhDao").transform.position;
+        foreach (GameObject go in PlayerLoop.Objects)
+        {
+            Circle c = go.activeInHierarchy ? go.GetComponent<Circle>() : null;
+            if (c != null && c.transform.GetChild(0).GetChild(0).gameObject.activeSelf && (c.transform.position - spawn).magnitude < 200) return c;
+        }
+        return null;
+    }
+
+    /// <summary>Angles (degrees around the front circle, as PosiKnife gives them) of what sticks out of its rim: knives and bombs.</summary>
+    protected static bool RimFreeAt(float angle, float margin)
+    {
+        Circle c = Front();
+        foreach (Transform parent in new[] { c.transform.GetChild(0), c.transform.GetChild(1) })
+            for (int i = 0; i < parent.childCount; i++)
+            {
+                Transform t = parent.GetChild(i);
+                if ((t.GetComponent<Knife>() == null && t.GetComponent<Bomb>() == null) || !t.gameObject.activeSelf || !t.GetComponent<Collider>().enabled) continue;
+                Vector3 local = c.transform.InverseTransformPoint(t.position);
+                float d = Math.Abs((float)(Math.Atan2(local.x, local.z) * 180 / Math.PI) - angle) % 360;
+                if (Math.Min(d, 360 - d) < margin) return false;
+            }
+        return true;
+    }
+
+    /// <summary>Throws the knife once the spot it will hit is clear, and waits for it to land.</summary>
+    protected void Throw()
+    {
+        Until(() => GamePlayCTl._instance._IsStart && Front() != null && RimFreeAt(180, 16));
+        Player.Tap();
+        Wait(0.1f);
+    }
+
+    /// <summary>Throws at a clear spot until the stage label changes, then lets the next circle move in.</summary>
+    protected void BreakCircle()
+    {
+        string stage = Text("TxtStage");
+        for (int i = 0; i < 20 && Text("TxtStage") == stage && !Shown("PnlBossDF"); i++)
+        {
+            Throw();
+            Wait(0.2f);
+        }
+        Wait(0.5f);
+    }
+
+    public void Dispose()
+    {
+        Console.SetOut(original);
+        try { Directory.Delete(dir, true); } catch (IOException) { }
+        Assert.Empty(PlayerLoop.errors);
+    }
+}
