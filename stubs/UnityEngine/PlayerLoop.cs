@@ -36,13 +36,6 @@ namespace UnityEngine
             PlayerPrefs.Reload();
         }
 
-        /// <summary>Runs frames of the given step until the given time has passed.</summary>
-        public static void Run(float seconds, float step = 1f / 60f)
-        {
-            double end = Time.unscaledTimeAsDouble + seconds - step / 2;
-            while (Time.unscaledTimeAsDouble < end) Step(step);
-        }
-
         /// <summary>Runs one frame; touch is whether the screen was touched in it.</summary>
         public static void Step(float dt, bool touch = false)
         {
@@ -200,7 +193,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        internal static double timeAsDouble, unscaledTimeAsDouble;
+        internal static double timeAsDouble;
         public static float time { get { return (float)timeAsDouble; } }
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
@@ -214,12 +207,11 @@ namespace UnityEngine
             unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             timeAsDouble += deltaTime;
-            unscaledTimeAsDouble += dt;
         }
 
         internal static void Reset()
         {
-            timeAsDouble = unscaledTimeAsDouble = 0;
+            timeAsDouble = 0;
             deltaTime = unscaledDeltaTime = 0;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
