@@ -192,8 +192,8 @@ public static class Player
         return false;
     }
 
-    // The angle around the circle, in degrees, of a point, as the data's PosiKnife positions give it.
-    static float Angle(Circle circle, Vector3 point)
+    /// <summary>The angle around the circle, in degrees, of a point, as the data's PosiKnife positions give it.</summary>
+    public static float Angle(Circle circle, Vector3 point)
     {
         Vector3 local = circle.transform.InverseTransformPoint(point);
         return (float)(Math.Atan2(local.x, local.z) * 180 / Math.PI);

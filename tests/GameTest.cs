@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 
 /// <summary>
@@ -77,28 +78,54 @@ public abstract class GameTest : IDisposable
         return null;
     }
 
-    /// <summary>Angles (degrees around the front circle, as PosiKnife gives them) of what sticks out of its rim: knives and bombs.</summary>
-    protected static bool RimFreeAt(float angle, float margin)
+    /// <summary>
+    /// Whether an active T with its collider on of the front circle's part (0: the turning holder of
+    /// stuck knives, 1: the ring of apples and bombs) stands within margin degrees of angle.
+    /// </summary>
+    protected static bool At<T>(int part, float angle, float margin) where T : Component
     {
         Circle c = Front();
-        foreach (Transform parent in new[] { c.transform.GetChild(0), c.transform.GetChild(1) })
-            for (int i = 0; i < parent.childCount; i++)
-            {
-                Transform t = parent.GetChild(i);
-                if ((t.GetComponent<Knife>() == null && t.GetComponent<Bomb>() == null) || !t.gameObject.activeSelf || !t.GetComponent<Collider>().enabled) continue;
-                Vector3 local = c.transform.InverseTransformPoint(t.position);
-                float d = Math.Abs((float)(Math.Atan2(local.x, local.z) * 180 / Math.PI) - angle) % 360;
-                if (Math.Min(d, 360 - d) < margin) return false;
-            }
-        return true;
+        Transform parent = c == null ? null : c.transform.GetChild(part);
+        for (int i = 0; parent != null && i < parent.childCount; i++)
+        {
+            Transform t = parent.GetChild(i);
+            if (t.GetComponent<T>() == null || !t.gameObject.activeSelf || !t.GetComponent<Collider>().enabled) continue;
+            float d = Math.Abs(Player.Angle(c, t.position) - angle) % 360;
+            if (Math.Min(d, 360 - d) < margin) return true;
+        }
+        return false;
+    }
+
+    /// <summary>No stuck knife nor bomb stands within margin degrees of angle.</summary>
+    protected static bool RimFreeAt(float angle, float margin) { return !At<Knife>(0, angle, margin) && !At<Bomb>(1, angle, margin); }
+
+    /// <summary>The knife is ready and the front circle stands still in its place.</summary>
+    protected static bool Ready()
+    {
+        Circle c = Front();
+        return GamePlayCTl._instance._IsStart && c != null && !c.GetComponent<TweenPosition>().enabled;
     }
 
     /// <summary>Throws the knife once the spot it will hit is clear, and waits for it to land.</summary>
     protected void Throw()
     {
-        Until(() => GamePlayCTl._instance._IsStart && Front() != null && RimFreeAt(180, 16));
+        Until(() => Ready() && RimFreeAt(180, 16));
         Player.Tap();
         Wait(0.1f);
+    }
+
+    /// <summary>A throw, then a knife at once into the one just stuck: the continue panel opens.</summary>
+    protected void Lose()
+    {
+        Throw();
+        Player.Tap();
+        Wait(2.5f);
+    }
+
+    /// <summary>The store's success callback for the purchase the game just asked for, as a real store pays.</summary>
+    protected static void Pay(string id, ProductType type = ProductType.NonConsumable)
+    {
+        Get<LormeTix.Services.IAPController>("IAP").ProcessPurchase(new PurchaseEventArgs(new Product(id, type)));
     }
 
     /// <summary>Throws at a clear spot until the stage label changes, then lets the next circle move in.</summary>

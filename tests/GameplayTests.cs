@@ -7,36 +7,8 @@ using Xunit;
 // rules of play they rest on.
 public class GameplayTests : GameTest
 {
-    static GamePlayCTl Game { get { return GamePlayCTl._instance; } }
-
     /// <summary>Whether an active T (apple or bomb) of the front circle's ring lies within margin degrees of where a knife hits (180).</summary>
-    static bool RingAt<T>(float margin = 180.5f) where T : Component
-    {
-        Circle c = Front();
-        Transform ring = c == null ? null : c.transform.GetChild(1);
-        for (int i = 0; ring != null && i < ring.childCount; i++)
-        {
-            Transform t = ring.GetChild(i);
-            if (t.GetComponent<T>() == null || !t.gameObject.activeSelf || !t.GetComponent<Collider>().enabled) continue;
-            Vector3 local = c.transform.InverseTransformPoint(t.position);
-            float d = Math.Abs((float)(Math.Atan2(local.x, local.z) * 180 / Math.PI) - 180) % 360;
-            if (Math.Min(d, 360 - d) < margin) return true;
-        }
-        return false;
-    }
-
-    /// <summary>The front circle stands still in its place and the knife is ready.</summary>
-    static bool Ready()
-    {
-        Circle c = Front();
-        return Game._IsStart && c != null && !c.GetComponent<TweenPosition>().enabled;
-    }
-
-    void Hit()
-    {
-        Until(Ready);
-        Throw();
-    }
+    static bool RingAt<T>(float margin = 180.5f) where T : Component { return At<T>(1, 180, margin); }
 
     void ThrowAt<T>() where T : Component
     {
@@ -67,13 +39,6 @@ public class GameplayTests : GameTest
             Press("GamePlayCTl", "ContinueBossDF");
             Wait(0.5f);
         }
-    }
-
-    void Lose()
-    {
-        Hit();
-        Player.Tap();
-        Wait(2.5f);
     }
 
     static void SetDailyMissions(string missions)
@@ -156,8 +121,8 @@ public class GameplayTests : GameTest
         Assert.True(bonus.transform.position.z < z - 10, "flies toward the player");
         Until(() => Text("TxtStage") == "Stage 3");
         Assert.False(bonus.activeSelf);
-        Hit();
-        Hit();
+        Throw();
+        Throw();
         Assert.Equal(new[] { 61, 61 }, Stuck(Front()));
     }
 

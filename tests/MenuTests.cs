@@ -13,12 +13,6 @@ public class MenuTests : GameTest
 
     static void Today() { PlayerPrefs.SetInt("DayLast", DateTime.Now.Day); }
 
-    /// <summary>The store's success callback for the purchase the game just asked for, as a real store pays.</summary>
-    static void Pay(string id, ProductType type = ProductType.NonConsumable)
-    {
-        Get<LormeTix.Services.IAPController>("IAP").ProcessPurchase(new PurchaseEventArgs(new Product(id, type)));
-    }
-
     static GameObject Child(string parent, string name)
     {
         Transform t = Player.Find(parent).transform;
@@ -47,11 +41,9 @@ public class MenuTests : GameTest
         Wait(0.3f);
     }
 
-    void Lose()
+    void GiveUp()
     {
-        Throw();
-        Player.Tap();
-        Wait(2.5f);
+        Lose();
         Press("GamePlayCTl", "NoThank");
     }
 
@@ -152,7 +144,7 @@ public class MenuTests : GameTest
         Press("MainMenu", "ActivePnlMission");
 
         Press("MainMenu", "PlayGame");
-        Lose();
+        GiveUp();
         Press("MainMenu", "BackHome");
         Press("MainMenu", "ActivePnlMission");
         Assert.Equal("Play 3 games 3/3", Row(1));
@@ -339,7 +331,7 @@ public class MenuTests : GameTest
         PlayerPrefs.SetInt("Coin", 300);
         Start();
         Press("MainMenu", "PlayGame");
-        Lose();
+        GiveUp();
         Assert.True(Shown("PnlShowBuyEndGame"));
         int offer = Shows("EndKnife", 60);
         Assert.InRange(offer, 2, 24);
@@ -350,7 +342,7 @@ public class MenuTests : GameTest
         Assert.False(Shown("PnlShowBuyEndGame"));
 
         Press("MainMenu", "ReplayGame");
-        Lose();
+        GiveUp();
         Assert.True(Shown("PnlEndGame"));
         Assert.False(Shown("PnlShowBuyEndGame"));
 
@@ -358,7 +350,7 @@ public class MenuTests : GameTest
         PlayerPrefs.SetInt("Coin", 600);
         Start();
         Press("MainMenu", "PlayGame");
-        Lose();
+        GiveUp();
         Assert.InRange(Shows("EndKnife", 60), 25, 42);
     }
 

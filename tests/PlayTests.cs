@@ -57,9 +57,7 @@ public class PlayTests : GameTest
     public void Job5_HittingAStuckKnifeOpensTheContinuePanel()
     {
         Press("MainMenu", "PlayGame");
-        Throw();
-        Player.Tap();
-        Wait(2.5f);
+        Lose();
         Assert.True(Shown("PnlContinue"));
         Assert.False(Shown("PnlHUD"));
     }
@@ -68,9 +66,7 @@ public class PlayTests : GameTest
     public void Job6_ContinueGivesAKnifeGivingUpEndsTheGame()
     {
         Press("MainMenu", "PlayGame");
-        Throw();
-        Player.Tap();
-        Wait(2.5f);
+        Lose();
         Press("GamePlayCTl", "WacthVideoToContinue");
         Assert.False(Shown("PnlContinue"));
         Throw();

@@ -39,12 +39,6 @@ public class ServiceTests : GameTest
         return Regex.Matches(Since(mark), @"^\[(admob|fan|unityads|vungle)\].*?(?=\r?$)", RegexOptions.Multiline).Select(m => m.Value).ToArray();
     }
 
-    /// <summary>The store's answer to the last purchase asked for, had the player paid.</summary>
-    static void Pay(string id, ProductType type = ProductType.NonConsumable)
-    {
-        Iap.ProcessPurchase(new PurchaseEventArgs(new Product(id, type)));
-    }
-
     static UnityStringEvent Recorder(List<string> paid)
     {
         var done = new UnityStringEvent();
@@ -71,9 +65,7 @@ public class ServiceTests : GameTest
         Assert.Equal(Coins.ToString(), Text("TxtCoin"));
 
         Press("MainMenu", "PlayGame");
-        Throw();
-        Player.Tap();
-        Wait(2.5f);
+        Lose();
         Press("GamePlayCTl", "NoThank");
         Assert.True(Shown("PnlEndGame") && Shown("BtnWatchVideoGet50c"));
         coins = Coins;
