@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -43,29 +42,34 @@ public static class Player
 
     public static void Tap() { Step(true); }
 
-    /// <summary>What a button's click does: the named public method of a component of the object.</summary>
-    public static void Press(string objectName, string method, string arg = null)
+    /// <summary>A click on the button on the screen that sends method to the object: a touch down and up on it.</summary>
+    public static void Press(string objectName, string method)
     {
-        GameObject go = Find(objectName);
-        if (go == null) { Console.WriteLine("no object " + objectName); return; }
-        if (!go.activeInHierarchy) { Console.WriteLine(objectName + " is not on the screen"); return; }
-        foreach (Component c in go.GetComponents<Component>())
-            foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
-            {
-                ParameterInfo[] ps = m.GetParameters();
-                if (m.Name != method || ps.Length != (arg == null ? 0 : 1)) continue;
-                try
-                {
-                    m.Invoke(c, arg == null ? null : new[] { Convert.ChangeType(arg, ps[0].ParameterType, CultureInfo.InvariantCulture) });
-                }
-                catch (TargetInvocationException e)
-                {
-                    PlayerLoop.errors.Add(e.InnerException);
-                    Console.WriteLine(e.InnerException);
-                }
-                return;
-            }
-        Console.WriteLine("no method " + method + " on " + objectName);
+        GameObject button = Button(objectName, method);
+        if (button == null) return;
+        Touch(button, true);
+        Touch(button, false);
+    }
+
+    /// <summary>The button on the screen (active in the hierarchy) whose UIButtonMessage sends method to the object; else null, said on the console.</summary>
+    public static GameObject Button(string objectName, string method)
+    {
+        GameObject target = Find(objectName);
+        if (target == null) { Console.WriteLine("no object " + objectName); return null; }
+        if (!target.activeInHierarchy) { Console.WriteLine(objectName + " is not on the screen"); return null; }
+        foreach (GameObject go in PlayerLoop.Objects)
+            if (go.activeInHierarchy)
+                foreach (UIButtonMessage message in go.GetComponents<UIButtonMessage>())
+                    if (message.target == target && message.functionName == method) return go;
+        Console.WriteLine("no button on the screen sends " + method + " to " + objectName);
+        return null;
+    }
+
+    /// <summary>What NGUI's camera sends a button that a finger touches (down) or leaves (up, which is also a click).</summary>
+    public static void Touch(GameObject button, bool down)
+    {
+        button.SendMessage("OnPress", down);
+        if (!down) button.SendMessage("OnClick");
     }
 
     /// <summary>A drag on the scroll view that ends with its page-th child in the centre.</summary>
@@ -115,7 +119,7 @@ public static class Player
         if (w.Length == 0) return;
         if (w[0] == "wait" && w.Length == 2 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) Wait(seconds);
         else if (w[0] == "tap" && w.Length == 1) Tap();
-        else if (w[0] == "press" && (w.Length == 3 || w.Length == 4)) Press(w[1], w[2], w.Length == 4 ? w[3] : null);
+        else if (w[0] == "press" && w.Length >= 3) Press(w[1], string.Join(" ", w, 2, w.Length - 2));
         else if (w[0] == "swipe" && w.Length == 3 && int.TryParse(w[2], out page)) Swipe(w[1], page);
         else if (w[0] == "show" && w.Length == 1) Console.Write(Show());
         else Console.WriteLine("unknown command: " + line);

@@ -53,7 +53,7 @@ public abstract class GameTest : IDisposable
     }
 
     protected static void Wait(float seconds) { Player.Wait(seconds); }
-    protected static void Press(string obj, string method, string arg = null) { Player.Press(obj, method, arg); }
+    protected static void Press(string obj, string method) { Player.Press(obj, method); }
     protected static T Get<T>(string name) { return Player.Find(name).GetComponent<T>(); }
     protected static string Text(string label) { return Get<UILabel>(label).text; }
     protected static bool Shown(string name) { return Player.Find(name).activeInHierarchy; }
@@ -114,12 +114,21 @@ public abstract class GameTest : IDisposable
         Wait(0.1f);
     }
 
-    /// <summary>A throw, then a knife at once into the one just stuck: the continue panel opens.</summary>
+    /// <summary>A throw, then a knife into the one just stuck when it comes round: the continue panel opens.</summary>
     protected void Lose()
     {
         Throw();
+        Until(() => Ready() && At<Knife>(0, 180, 4));
         Player.Tap();
         Wait(2.5f);
+    }
+
+    /// <summary>A lose, then "No, thanks" once the game shows it: the end panel opens.</summary>
+    protected void GiveUp()
+    {
+        Lose();
+        Until(() => Shown("BtnNoThank"));
+        Press("GamePlayCTl", "NoThank");
     }
 
     /// <summary>The store's success callback for the purchase the game just asked for, as a real store pays.</summary>

@@ -141,8 +141,7 @@ public class GameplayTests : GameTest
         Wait(0.5f);
         Assert.Equal("Level 2", Text("TxtStage"));
         Assert.Equal(2, Func.instance.LevelCurrentModeChallenges);
-        Lose();
-        Press("GamePlayCTl", "NoThank");
+        GiveUp();
         Assert.True(Shown("PnlEndGame"));
         Assert.Equal("Level 2", Text("TxtStageEndGame"));
         int score = int.Parse(Text("TxtScoreEndGame"));
@@ -156,17 +155,14 @@ public class GameplayTests : GameTest
     public void Job10_ReplayGivesAFreshGameAndHomeTheMenuWithAFreshBoard()
     {
         Press("MainMenu", "PlayGame");
-        Lose();
-        Press("GamePlayCTl", "NoThank");
+        GiveUp();
 
         Press("MainMenu", "ReplayGame");
         Assert.False(Shown("PnlEndGame"));
         Assert.Equal(new[] { "0", "Stage  1" }, new[] { Text("TxtScore"), Text("TxtStage") });
         Assert.Empty(Stuck(Front()));
         Assert.Equal(Front().Health, KnivesShown("KnifeBar"));
-        Lose();
-        Assert.True(Shown("PnlContinue"));
-        Press("GamePlayCTl", "NoThank");
+        GiveUp();
 
         Press("MainMenu", "BackHome");
         Assert.True(Shown("PnlUIMainMenu") && Shown("KnifeShow"));
@@ -257,8 +253,7 @@ public class GameplayTests : GameTest
             for (int i = 1; i <= 5; i++)
             {
                 if (Shown("PnlEndGame")) Press("MainMenu", "ReplayGame");
-                Lose();
-                Press("GamePlayCTl", "NoThank");
+                GiveUp();
                 Assert.Equal(i == 5 && Func.instance.Rate == -1, Shown("PnlRateUs"));
             }
         };

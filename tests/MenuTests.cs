@@ -41,12 +41,6 @@ public class MenuTests : GameTest
         Wait(0.3f);
     }
 
-    void GiveUp()
-    {
-        Lose();
-        Press("GamePlayCTl", "NoThank");
-    }
-
     static int Shows(string prefix, int count) { return Enumerable.Range(1, count).Single(i => Player.Find(prefix + i).activeSelf); }
 
     [Fact]
@@ -78,14 +72,16 @@ public class MenuTests : GameTest
         Assert.Equal("3/60", Text("TxtNumKnifeHave"));
 
         Page(1);
-        Press("BtnUnLockPack", "OnClick");
+        Press("BtnPack1", "Click");
+        Open("ShowShopKnife");
+        Press("MainMenu", "ShowPnlVip");
         Press("ShopKnife", "UnLockVip");
         Assert.Contains("store: purchase of knife_pack_1_099 declined", Log);
         Assert.Contains("store: purchase of game_vip_599 declined", Log);
         Assert.Equal(3, Func.instance.Weapon.Count);
         Assert.Equal(-1, Func.instance.IsVip);
 
-        Open("ShowShopKnife");
+        Press("MainMenu", "UnShowPnlVip");
         Press("MainMenu", "PlayGame");
         Throw();
         Assert.Equal(won, Front().transform.GetChild(0).GetComponentInChildren<Knife>().ID);
@@ -246,12 +242,14 @@ public class MenuTests : GameTest
         Func<Color[]> colours = () => new[] { Get<UILabel>("TxtPlay").color, Get<UILabel>("TxtPlayHint").color };
         Color[] rest = colours();
         Assert.DoesNotContain(Color.white, rest);
-        Press("BtnPlay", "Click");
+        GameObject play = Player.Button("MainMenu", "PlayGame");
+        Player.Touch(play, true);
         Assert.Equal(new[] { "BtnPlaySang", "IconSang", "StarSang" }, sprites());
         Assert.Equal(new[] { Color.white, Color.white }, colours());
-        Press("BtnPlay", "UnClick");
+        Player.Touch(play, false);
         Assert.Equal(new[] { "BtnPlayToi", "IconToi", "StarToi" }, sprites());
         Assert.Equal(rest, colours());
+        Assert.True(Shown("PnlUIGamePlay"));
     }
 
     [Fact]
@@ -285,7 +283,7 @@ public class MenuTests : GameTest
             Assert.Equal("Knife Pack", Text("TxtGetForApple"));
             Assert.True(Shown("BtnUnLockPack") && !Shown("BtnUnLock"));
         }
-        Press("BtnUnLockPack", "OnClick");
+        Press("BtnPack4", "Click");
         Pay("knife_pack_4_499");
         Assert.Equal(new[] { 1, 54, 55, 56 }, Func.instance.Weapon);
         Assert.Equal(new[] { 0, 4 }, Func.instance.Pack);
@@ -357,7 +355,7 @@ public class MenuTests : GameTest
     [Fact]
     public void KnifeShop_LockVipTakesBackWhatAPaidVipGave()
     {
-        Open("ShowShopKnife");
+        Press("MainMenu", "ShowPnlVip");
         Press("ShopKnife", "UnLockVip");
         Pay("game_vip_599", ProductType.Subscription);
         Assert.Equal(1, Func.instance.IsVip);
@@ -366,7 +364,7 @@ public class MenuTests : GameTest
         Assert.Equal(Enumerable.Range(1, 14), Func.instance.BG.OrderBy(i => i));
         Assert.False(Child("BtnKnife(Clone)#57", "TxtVip").activeSelf);
 
-        Press("ShopKnife", "LockVip");
+        ShopKnife._instance.LockVip();
         Assert.Equal(-1, Func.instance.IsVip);
         Assert.Equal(new[] { 1 }, Func.instance.Weapon);
         Assert.Equal(1, Func.instance.CurrentWeapon);
@@ -413,9 +411,7 @@ public class MenuTests : GameTest
         Press("MainMenu", "PlayGame");
         Throw();
         Assert.Equal(1, PlayerPrefs.GetFloat("PassHighScore"));
-        Player.Tap();
-        Wait(2.5f);
-        Press("GamePlayCTl", "NoThank");
+        GiveUp();
         Assert.True(PlayerPrefs.GetFloat("HitFruitIn1Turn") >= 2);
         Assert.Equal(new[] { 0f, 0f, 0f }, new[] { "PassStageNoContinue", "PassHighScore", "AchivementCountHitFruitIn1Turn" }.Select(k => PlayerPrefs.GetFloat(k)));
         Assert.Equal(new[] { "Pass 5 stages without continuing 0/5", "Beat your best score 0/50" }, new[] { Row(2), Row(3) });

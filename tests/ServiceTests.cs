@@ -65,8 +65,7 @@ public class ServiceTests : GameTest
         Assert.Equal(Coins.ToString(), Text("TxtCoin"));
 
         Press("MainMenu", "PlayGame");
-        Lose();
-        Press("GamePlayCTl", "NoThank");
+        GiveUp();
         Assert.True(Shown("PnlEndGame") && Shown("BtnWatchVideoGet50c"));
         coins = Coins;
         Press("GamePlayCTl", "Cong50Coin");
@@ -94,8 +93,8 @@ public class ServiceTests : GameTest
         Assert.False(Shown("BtnRemoveAds2"));
         Wait(31);
         Press("MainMenu", "PlayGame");
-        Press("MainMenu", "BackHome");
-        Press("MainMenu", "Cong50Coin");
+        GiveUp();
+        Press("GamePlayCTl", "Cong50Coin");
         Assert.Equal(new[] { VungleRewarded }, AdsShown(mark));
     }
 
@@ -103,9 +102,9 @@ public class ServiceTests : GameTest
     public void Job20_RateFacebookInstagramTermsAndPolicyOpenTheirPagesFbAndIgPayOnce()
     {
         int coins = Coins, mark = Log.Length;
-        foreach (string button in new[] { "Rate", "Fb", "IG", "Termofservices", "Policy", "Fb", "IG" }) Press("MainMenu", button);
+        foreach (string button in new[] { "Fb", "IG", "Setting", "Rate", "Termofservices", "Policy", "Setting", "Fb", "IG" }) Press("MainMenu", button);
         string fb = "https://www.facebook.com/example-studio-page", ig = "https://www.instagram.com/example_studio/";
-        Assert.Equal(new[] { GamePage, fb, ig, "http://publisher.example/terms-of-service/", "http://publisher.example/privacy-policy/", fb, ig },
+        Assert.Equal(new[] { fb, ig, GamePage, "http://publisher.example/terms-of-service/", "http://publisher.example/privacy-policy/", fb, ig },
             Lines(mark, "Application.OpenURL: "));
         Assert.Equal(coins + 100, Coins);
         Assert.Equal(new[] { 1, 1, 1 }, new[] { Func.instance.Rate, Func.instance.Fb, Func.instance.IG });
@@ -120,15 +119,17 @@ public class ServiceTests : GameTest
         Assert.Contains(File.ReadAllText(Www("config.example/GameAndroid/android_knife_throw_legend.txt")).Trim(), Log);
         Assert.Contains("[admob] banner shown: test-admob-banner", Log);
 
-        // timeIntersitialDefault is 30 s: none in the first 30 s, then one, none 29 s later, one 31 s later.
+        // timeIntersitialDefault is 30 s: none in the first 30 s, then one at 30 s, none 29 s after it, one 31 s after it.
         int mark = Log.Length;
-        foreach (float seconds in new[] { 0, 30, 29, 2f })
+        Press("MainMenu", "PlayGame");
+        GiveUp();
+        foreach (float at in new[] { 30, 59, 61 })
         {
-            Wait(seconds);
-            Press("MainMenu", "PlayGame");
-            Press("MainMenu", "BackHome");
+            Until(() => Time.time >= at, 30);
+            Press("MainMenu", "ReplayGame");
+            GiveUp();
         }
-        Press("MainMenu", "Cong50Coin");
+        Press("GamePlayCTl", "Cong50Coin");
         Assert.Equal(new[] { FanInterstitial, FanInterstitial, VungleRewarded }, AdsShown(mark));
     }
 
@@ -180,7 +181,7 @@ public class ServiceTests : GameTest
     [Fact]
     public void Job26_ShareWritesAScreenSizedPngAndHandsItToTheShareSheet()
     {
-        Press("Social", "ShareGame");
+        ServiceController.instance.Social.ShareGame();
         Until(() => Log.Contains("[share] "));
         string file = Path.Combine(Application.temporaryCachePath, "shared img.png");
         byte[] png = File.ReadAllBytes(file);

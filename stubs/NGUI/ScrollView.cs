@@ -30,10 +30,19 @@ public class UICenterOnChild : MonoBehaviour
     }
 }
 
-/// <summary>A click sends functionName to target.</summary>
+/// <summary>
+/// A button: when its trigger comes (the click, or the press or release of a touch on its object, which
+/// the host sends as OnPress and OnClick), it sends functionName to target.
+/// </summary>
 public class UIButtonMessage : MonoBehaviour
 {
+    public enum Trigger { OnClick, OnPress, OnRelease }
+
     public GameObject target;
     public string functionName;
-    public void OnClick() { target.SendMessage(functionName); }
+    public Trigger trigger = Trigger.OnClick;
+
+    void OnClick() { if (trigger == Trigger.OnClick) Send(); }
+    void OnPress(bool isPressed) { if (trigger == (isPressed ? Trigger.OnPress : Trigger.OnRelease)) Send(); }
+    void Send() { if (enabled && target != null) target.SendMessage(functionName); }
 }
