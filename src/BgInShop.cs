@@ -26,9 +26,12 @@ public class BgInShop : MonoBehaviour
 
     public void Click()
     {
-        // Centres this item in the list, then applies it as the in-game background.
+        // Centres this item in the list; an owned one is then applied as the in-game background.
         BGShop._instance.CLickButotn(transform);
-        BGShop._instance.SetBG(ID);
+        if (Func.instance.BG.Contains(ID))
+        {
+            BGShop._instance.SetBG(ID);
+        }
     }
 
     public void UnLock()

@@ -22,7 +22,10 @@ public class Bomb : MonoBehaviour
     {
         _EffectBomb.Play();
         _BombObj.SetActive(false);
-        _audioSource.Play();
+        if (Func.instance.Sound == 1)
+        {
+            _audioSource.Play();
+        }
         collider.enabled = false;
         _Trail.gameObject.SetActive(false);
         // destroy all circle down at that time

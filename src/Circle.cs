@@ -83,9 +83,14 @@ public class Circle :MonoBehaviour {
 		    c.gameObject.Recycle();
 	    }
 
+	    foreach (Bomb b in _AllBomb) {
+		    b.Recycle();
+	    }
+
 	    this.gameObject.Recycle();
 	    _AllKnifes.Clear();
 	    _AllCoin.Clear();
+	    _AllBomb.Clear();
     }
     // dieu kien hoa qua
     private List<int> IDHoaQua = new List<int>(){6,9,13,14,15,16,17,18,20,21};

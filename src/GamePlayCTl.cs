@@ -273,6 +273,7 @@ public class GamePlayCTl : MonoBehaviour
     {
         _instance = this;
         StartGame();
+        ClickHand();
     }
     public void RemoveCircle(Circle circle)
     {
@@ -1297,6 +1298,7 @@ public class GamePlayCTl : MonoBehaviour
             HeathBar++;
             SetHeathKnifeBar(HeathBar);
             _PnlContinue.SetActive(false);
+            _PnlUiGamePlay.SetActive(true);
             InstantiateKnife();
             if (_KnifeCurrent == null)
             {

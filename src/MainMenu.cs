@@ -163,7 +163,10 @@ public class MainMenu : MonoBehaviour
         int coin = UnityEngine.Random.Range(35, 50);
         SetCoin(coin);
         _TxtGiftCoin.text = "+" + coin;
-        _PnlGift.GetComponent<AudioSource>().Play();
+        if (Func.instance.Sound == 1)
+        {
+            _PnlGift.GetComponent<AudioSource>().Play();
+        }
         _CoroGetGift = StartCoroutine(_GiftTimeCoutDown(_Time[Func.instance.CountGetGift - 1] * 60));
         _PlaySoundButton();
     }
@@ -333,6 +336,7 @@ public class MainMenu : MonoBehaviour
         BGGamePlay.SetActive(false);
         _EfffectUnderTextKnifeHit.gameObject.SetActive(true);
         _PnlKnifeShow.SetActive(true);
+        _GamePlayCTl.ModeGame = GamePlayCTl.Mode.Normal;
         _GamePlayCTl.StartGame();
     }
     public void SetEndGame(int stage, int score)
@@ -439,7 +443,7 @@ public class MainMenu : MonoBehaviour
     //Out game
     public void HidePnlVip()
     {
-
+        _BtnBecomeVip.SetActive(Func.instance.IsVip != 1);
     }
     public void RemoveAds1()
     {

@@ -149,6 +149,9 @@ public class GameplayTests : GameTest
         Assert.Equal(score, Func.instance.ScoreBestChallenges);
         Assert.Equal("Level:2", Text("TxtBestLevel"));
         Assert.Equal("Score:" + score, Text("TxtBestScoreChallenges"));
+        Press("MainMenu", "BackHome");
+        Press("MainMenu", "PlayGame");
+        Assert.Equal("Stage  1", Text("TxtStage"));
     }
 
     [Fact]
@@ -161,6 +164,7 @@ public class GameplayTests : GameTest
         Assert.False(Shown("PnlEndGame"));
         Assert.Equal(new[] { "0", "Stage  1" }, new[] { Text("TxtScore"), Text("TxtStage") });
         Assert.Empty(Stuck(Front()));
+        Assert.False(RingAt<Bomb>());
         Assert.Equal(Front().Health, KnivesShown("KnifeBar"));
         GiveUp();
 
@@ -169,6 +173,7 @@ public class GameplayTests : GameTest
         Assert.False(Shown("PnlUIGamePlay") || Shown("PnlEndGame"));
         Assert.Equal("0", Text("TxtScore"));
         Assert.Empty(Stuck(Front()));
+        Assert.False(RingAt<Bomb>());
         Press("MainMenu", "PlayGame");
         Throw();
         Assert.Equal("1", Text("TxtScore"));
@@ -203,14 +208,18 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void ABombExplodesButBreaksAllCirclesOnlyAfterTheContinueWasUsed()
+    public void ABombExplodesSilentWithSoundOffButBreaksAllCirclesOnlyAfterTheContinueWasUsed()
     {
+        Press("MainMenu", "Setting");
+        Press("SettingSound", "click");
+        Press("MainMenu", "Setting");
         Press("MainMenu", "PlayGame");
         for (int i = 0; i < 8 && !RingAt<Bomb>(); i++) Advance();
         Circle circle = Front();
         Bomb bomb = circle.GetComponentInChildren<Bomb>();
         ThrowAt<Bomb>();
         Assert.False(bomb.transform.GetChild(1).gameObject.activeSelf);
+        Assert.False(bomb.GetComponent<AudioSource>().isPlaying);
         Assert.True(bomb.transform.GetChild(0).GetComponent<ParticleSystem>().isPlaying);
         Wait(2.5f);
         Assert.True(Shown("PnlContinue"));

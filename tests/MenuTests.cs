@@ -102,6 +102,9 @@ public class MenuTests : GameTest
         Assert.Contains("store: purchase of gamebg_099 declined", Log);
         Assert.DoesNotContain(8, Func.instance.BG);
         Assert.True(Shown("BtnBuyBG"));
+        Press("BG9", "Click");
+        Assert.True(Shown("BtnBuyBG"));
+        Assert.NotEqual(9, Func.instance.BGCurrent);
 
         Press("BG10", "Click");
         Assert.Equal("Fireflies", Text("TxtNameBG"));
@@ -203,8 +206,12 @@ public class MenuTests : GameTest
         Assert.Equal(new[] { -1, -1, 1 }, new[] { Func.instance.Sound, Func.instance.Vibration, Func.instance.LeftHand });
         Assert.Equal(new[] { "Off", "Off", "On" }, Switches());
         Assert.Equal(new Vector3(674, -718, 0), Player.Find("KnifeBar").transform.localPosition);
+        Press("MainMenu", "Setting");
+        Press("MainMenu", "GetGift");
+        Assert.False(Get<AudioSource>("PnlGift").isPlaying);
 
         Start();
+        Assert.Equal(new Vector3(674, -718, 0), Player.Find("KnifeBar").transform.localPosition);
         Open("Setting");
         Assert.Equal(new[] { "Off", "Off", "On" }, Switches());
         Press("SettingLeftHand", "click");
@@ -361,11 +368,13 @@ public class MenuTests : GameTest
         Assert.Equal(1, Func.instance.IsVip);
         Assert.Equal(new[] { 1, 57, 58, 59, 60 }, Func.instance.Weapon);
         Assert.Equal(57, Func.instance.CurrentWeapon);
+        Assert.False(Player.Find("BtnBecomeVip").activeSelf);
         Assert.Equal(Enumerable.Range(1, 14), Func.instance.BG.OrderBy(i => i));
         Assert.False(Child("BtnKnife(Clone)#57", "TxtVip").activeSelf);
 
         ShopKnife._instance.LockVip();
         Assert.Equal(-1, Func.instance.IsVip);
+        Assert.True(Player.Find("BtnBecomeVip").activeSelf);
         Assert.Equal(new[] { 1 }, Func.instance.Weapon);
         Assert.Equal(1, Func.instance.CurrentWeapon);
         Assert.Equal(new[] { 1, 2, 3, 4, 5 }, Func.instance.BG);

@@ -69,6 +69,7 @@ public class PlayTests : GameTest
         Lose();
         Press("GamePlayCTl", "WacthVideoToContinue");
         Assert.False(Shown("PnlContinue"));
+        Assert.True(Shown("PnlHUD"));
         Throw();
         Assert.Equal("2", Text("TxtScore"));
 

@@ -166,6 +166,23 @@ public class ServiceTests : GameTest
         Assert.Contains("Fetching data...", Log);
         Assert.Contains("Fetch completed successfully!", Log);
         Assert.Matches("Received Registration Token: [0-9a-f]{32}", Log);
+
+        // A show_ads_duration of 45, fetched after the ad config, is the interstitial interval: none at 30 s, one at 45 s.
+        string config = Path.Combine(Application.temporaryCachePath, "remote-config.json"), was = Environment.GetEnvironmentVariable("REMOTE_CONFIG");
+        Directory.CreateDirectory(Application.temporaryCachePath);
+        File.WriteAllText(config, "{\"show_ads_duration\":\"45\"}");
+        Environment.SetEnvironmentVariable("REMOTE_CONFIG", config);
+        int mark = Log.Length;
+        Get<FirebaseController>("Firebase").Init();
+        Environment.SetEnvironmentVariable("REMOTE_CONFIG", was);
+        Until(() => Since(mark).Contains("Remote data loaded and ready"));
+        Until(() => Time.time >= 30, 40);
+        Press("MainMenu", "PlayGame");
+        Assert.Empty(AdsShown(mark));
+        GiveUp();
+        Until(() => Time.time >= 45, 20);
+        Press("MainMenu", "ReplayGame");
+        Assert.Equal(new[] { FanInterstitial }, AdsShown(mark));
     }
 
     [Fact]
@@ -220,12 +237,12 @@ public class ServiceTests : GameTest
         string ids = ((TextAsset)Resources.Load("AdIds")).text.Replace("\"test-vungle-rewarded\"", "\"\"");
         var ads = ServiceController.instance.Advertisement;
         ads.SetAdIDs(JSON.Parse(ids)["Android"]);
-        ads.SetAdsData("OFF-NOPE-FAN", "OFF-NOPE-UNITY", "OFF-NOPE-VUNGLE-ADMOB", 0, 0, 0);
+        ads.SetAdsData("OFF-NOPE-UNITY", "OFF-NOPE-UNITY", "OFF-NOPE-VUNGLE-ADMOB", 0, 0, 0);
         int coins = Coins, mark = Log.Length;
         BridgeController.instance.ShowBannerAd();
         Press("MainMenu", "Cong50Coin");
         Press("MainMenu", "PlayGame");
-        Assert.Equal(new[] { "[fan] banner shown: test-fan-banner", "[admob] rewarded video shown: test-admob-rewarded",
+        Assert.Equal(new[] { "[unityads] banner shown: test-unity-app", "[admob] rewarded video shown: test-admob-rewarded",
             "[unityads] video shown: test-unity-app" }, AdsShown(mark));
         Assert.Equal(coins + 50, Coins);
     }

@@ -123,11 +123,11 @@ namespace LormeTix.AdNetwork
         }
 
         /// <summary>
-        /// Nothing to prepare here. ShowBanner shows the "banner" placement directly once it is
-        /// ready.
+        /// Nothing to prepare here: shows the "banner" placement once it is ready.
         /// </summary>
         public override void InitBanner()
         {
+            ShowBanner();
         }
     }
 }

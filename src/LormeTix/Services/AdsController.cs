@@ -48,7 +48,7 @@ namespace LormeTix.Services
 		}
 
 
-		float timeShowAds = 60;
+		internal float timeShowAds = 60;
 		float timeShowAdsPurchase = 90;
 
 		float lastTimeShowAds = 0;

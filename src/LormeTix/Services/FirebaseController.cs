@@ -8,6 +8,8 @@ namespace LormeTix.Services
 {
     public class FirebaseController : MonoBehaviour
     {
+        AdsController ads;
+
         void Start()
         {
             Init();
@@ -15,6 +17,7 @@ namespace LormeTix.Services
 
         public void Init()
         {
+            ads = ServiceController.instance.Advertisement;
             FirebaseMessaging.TokenRegistrationOnInitEnabled = true;
             FirebaseMessaging.TokenReceived += OnTokenReceived;
             FirebaseMessaging.MessageReceived += OnMessageReceived;
@@ -66,6 +69,7 @@ namespace LormeTix.Services
                         int time = int.Parse(timeShowAds);
                         if(time > 0)
                         {
+                            ads.timeShowAds = time;
                         }
                     }
                     break;
