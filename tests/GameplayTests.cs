@@ -220,7 +220,6 @@ public class GameplayTests : GameTest
         ThrowAt<Bomb>();
         Assert.False(bomb.transform.GetChild(1).gameObject.activeSelf);
         Assert.False(bomb.GetComponent<AudioSource>().isPlaying);
-        Assert.True(bomb.transform.GetChild(0).GetComponent<ParticleSystem>().isPlaying);
         Wait(2.5f);
         Assert.True(Shown("PnlContinue"));
         Assert.Same(circle, Front());

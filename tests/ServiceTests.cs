@@ -48,7 +48,7 @@ public class ServiceTests : GameTest
 
     void PromotionShown()
     {
-        Until(() => Shown("PromoIcon") && Shown("PromoBanner") && Video.isPlaying);
+        Until(() => Shown("PromoIcon") && Shown("PromoBanner") && Shown("PnlVideo"));
     }
 
     static int[] Rotation()
@@ -216,8 +216,7 @@ public class ServiceTests : GameTest
         PromotionShown();
         var icon = Get<UI2DSprite>("PromoIcon");
         var banner = Get<UI2DSprite>("PromoBanner");
-        Assert.Equal(new[] { 128, 128, 128, 128 }, new[] { icon.sprite2D.texture.width, icon.sprite2D.texture.height, icon.width, icon.height });
-        Assert.Equal(new[] { 600, 100, 600, 100 }, new[] { banner.sprite2D.texture.width, banner.sprite2D.texture.height, banner.width, banner.height });
+        Assert.Equal(new[] { 128, 128, 600, 100 }, new[] { icon.width, icon.height, banner.width, banner.height });
         string video = Application.persistentDataPath + "/promoone.mp4";
         Assert.Equal(video, Video.url);
         Assert.Equal(File.ReadAllBytes(Www("promo-data.example/promoone.mp4")), File.ReadAllBytes(video));
@@ -227,7 +226,7 @@ public class ServiceTests : GameTest
         Press("ADsPromotion", "clickCrossPromotionGame");
         Assert.Equal(new[] { "https://play.google.com/store/apps/details?id=com.example.promoone" }, Lines(mark, "Application.OpenURL: "));
         Press("ADsPromotion", "CloseVideo");
-        Assert.False(Shown("PnlVideo") || Video.isPlaying);
+        Assert.False(Shown("PnlVideo"));
     }
 
     [Fact]

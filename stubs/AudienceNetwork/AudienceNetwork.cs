@@ -1,7 +1,6 @@
 // Stand-in for the Audience Network SDK (ads are not rebuilt): an ad loads when its placement ID is set, "shows" by logging and is watched to the end.
 using System;
 using UnityEngine;
-using GoogleMobileAds;
 
 namespace AudienceNetwork
 {
@@ -26,7 +25,7 @@ namespace AudienceNetwork
         {
             if (disposed || string.IsNullOrEmpty(id)) return;
             loaded = true;
-            AdCallbacks.Raise(didLoad, h => h());
+            didLoad?.Invoke();
         }
 
         /// <summary>A loaded ad is shown once: logged, then the given delegates are raised in order.</summary>
@@ -35,7 +34,7 @@ namespace AudienceNetwork
             if (!loaded) return;
             loaded = false;
             Debug.Log("[fan] " + kind + " shown: " + id);
-            foreach (Action a in after) AdCallbacks.Raise(a, h => h());
+            foreach (Action a in after) a?.Invoke();
         }
 
         public static implicit operator bool(AdBase ad) { return !(ad is null) && !ad.disposed; }

@@ -38,7 +38,7 @@ namespace GoogleMobileAds.Api
         {
             if (string.IsNullOrEmpty(id)) return;
             loaded = true;
-            AdCallbacks.Raise(OnAdLoaded, h => h(this, EventArgs.Empty));
+            OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
 
         public void Show() { if (loaded) Debug.Log("[admob] banner shown: " + id); }
@@ -60,17 +60,20 @@ namespace GoogleMobileAds.Api
             if (!loaded) return;
             loaded = false;
             Debug.Log("[admob] interstitial shown: " + id);
-            AdCallbacks.Raise(OnAdClosed, h => h(this, EventArgs.Empty));
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }
 
     /// <summary>One shared instance; a shown video must be loaded again.</summary>
     public class RewardBasedVideoAd
     {
-        public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
+        public static RewardBasedVideoAd Instance { get; private set; } = new RewardBasedVideoAd();
         string id;
         public event EventHandler<Reward> OnAdRewarded;
         public event EventHandler<EventArgs> OnAdClosed;
+
+        /// <summary>The engine's reset: a fresh app has a fresh instance.</summary>
+        internal static void Reset() { Instance = new RewardBasedVideoAd(); }
 
         public void LoadAd(AdRequest request, string adUnitId) { id = adUnitId; }
         public bool IsLoaded() { return !string.IsNullOrEmpty(id); }
@@ -80,25 +83,8 @@ namespace GoogleMobileAds.Api
             if (!IsLoaded()) return;
             Debug.Log("[admob] rewarded video shown: " + id);
             id = null;
-            AdCallbacks.Raise(OnAdRewarded, h => h(this, new Reward()));
-            AdCallbacks.Raise(OnAdClosed, h => h(this, EventArgs.Empty));
-        }
-    }
-}
-
-namespace GoogleMobileAds
-{
-    /// <summary>
-    /// Raises an SDK event for every ad stand-in, skipping handlers whose target is a destroyed engine
-    /// object: the host resets its engine between runs while the SDKs' shared objects stay.
-    /// </summary>
-    internal static class AdCallbacks
-    {
-        internal static void Raise<T>(T handlers, Action<T> call) where T : Delegate
-        {
-            if (handlers == null) return;
-            foreach (T handler in handlers.GetInvocationList())
-                if (!(handler.Target is UnityEngine.Object owner) || owner) call(handler);
+            OnAdRewarded?.Invoke(this, new Reward());
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for Unity Ads (ads are not rebuilt): placements are ready once a game ID is set, "show" by logging and are watched to the end.
 using System;
-using GoogleMobileAds;
 
 namespace UnityEngine.Advertisements
 {
@@ -24,7 +23,7 @@ namespace UnityEngine.Advertisements
         public static void Show(string placementId, ShowOptions options)
         {
             Debug.Log("[unityads] " + placementId + " shown: " + gameID);
-            if (options != null) AdCallbacks.Raise(options.resultCallback, h => h(ShowResult.Finished));
+            options?.resultCallback?.Invoke(ShowResult.Finished);
         }
     }
 }

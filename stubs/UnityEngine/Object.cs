@@ -32,12 +32,7 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.persistent = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, null); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Clone(original, null, true, Tuple.Create(position, rotation));
-        }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
             return (T)Clone(original, parent, true, Tuple.Create(position, rotation));
@@ -262,7 +257,6 @@ namespace UnityEngine
         public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
         public override string name { get { return _gameObject.name; } set { _gameObject.name = value; } }
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
-        public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
     }
 
@@ -289,7 +283,6 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) { return PlayerLoop.Start(this, routine); }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
-        public void StopCoroutine(IEnumerator routine) { PlayerLoop.Stop(this, routine); }
         public void StopAllCoroutines() { PlayerLoop.StopAll(this); }
         public void Invoke(string methodName, float time)
         {

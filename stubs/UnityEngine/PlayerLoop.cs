@@ -25,7 +25,7 @@ namespace UnityEngine
         /// <summary>Every live object, in creation order.</summary>
         public static IEnumerable<GameObject> Objects { get { return objects.ToArray(); } }
 
-        /// <summary>Back to a fresh, empty engine: no objects, time 0, no pending work.</summary>
+        /// <summary>Back to a fresh, empty engine: no objects, time 0, no pending work, and the SDK stand-ins' shared state gone with the app.</summary>
         public static void Reset()
         {
             foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
@@ -33,6 +33,8 @@ namespace UnityEngine
             suspendAwake = 0; tap = false;
             Time.Reset();
             SceneManagement.SceneManager.Reset();
+            Vungle.Reset();
+            GoogleMobileAds.Api.RewardBasedVideoAd.Reset();
             PlayerPrefs.Reload();
         }
 
@@ -134,11 +136,6 @@ namespace UnityEngine
             coroutines.Add(c);
             Step(c);
             return c.done ? null : c;
-        }
-
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in coroutines) if (c.owner == owner && c.routine == routine) c.stopped = true;
         }
 
         internal static void StopAll(MonoBehaviour owner)

@@ -16,8 +16,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Fetches in the background: http and https for real, file:// from disk. When WWW_ROOT is set,
-    /// https://HOST/PATH is read from WWW_ROOT/HOST/PATH on this machine instead.
+    /// Fetches in the background: http and https for real. When WWW_ROOT is set, https://HOST/PATH is
+    /// read from WWW_ROOT/HOST/PATH on this machine instead.
     /// </summary>
     public class WWW : IDisposable
     {
@@ -30,7 +30,6 @@ namespace UnityEngine
         }
 
         public bool isDone { get { return fetch.IsCompleted; } }
-        public string error { get { return fetch.IsFaulted ? fetch.Exception.InnerException.Message : null; } }
         public byte[] bytes { get { return fetch.Status == TaskStatus.RanToCompletion ? fetch.Result : new byte[0]; } }
         public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
 
@@ -38,7 +37,6 @@ namespace UnityEngine
         {
             var uri = new Uri(url);
             string root = Environment.GetEnvironmentVariable("WWW_ROOT");
-            if (uri.IsFile) return File.ReadAllBytes(uri.LocalPath);
             if (!string.IsNullOrEmpty(root)) return File.ReadAllBytes(Path.Combine(root, uri.Host, uri.AbsolutePath.TrimStart('/')));
             return await client.GetByteArrayAsync(uri);
         }

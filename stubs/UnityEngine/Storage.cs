@@ -39,7 +39,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Prefs[key] = value; }
         public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
         public static void DeleteKey(string key) { Prefs.Remove(key); }
-        public static void DeleteAll() { Prefs.Clear(); }
 
         public static void Save()
         {

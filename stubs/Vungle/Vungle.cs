@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using GoogleMobileAds;
 
 public static class Vungle
 {
@@ -11,6 +10,13 @@ public static class Vungle
 
     /// <summary>Raised when a played ad closes, with its placement ID and whether it was watched to the end.</summary>
     public static event Action<string, bool> AdFinished;
+
+    /// <summary>The engine's reset: a fresh app has no listener, app ID or loaded ad.</summary>
+    internal static void Reset()
+    {
+        AdFinished = null;
+        Init(null);
+    }
 
     public static void Init(string appId)
     {
@@ -31,7 +37,7 @@ public static class Vungle
         if (!IsAdvertAvailable(placementId)) return;
         loaded.Remove(placementId);
         Debug.Log("[vungle] ad played: " + placementId);
-        AdCallbacks.Raise(AdFinished, h => h(placementId, true));
+        AdFinished?.Invoke(placementId, true);
     }
 
     public static void ShowBanner(string placementId)
