@@ -104,7 +104,8 @@ public static class Player
         return "panels: " + string.Join(", ", panels) + Environment.NewLine + text;
     }
 
-    static int Shown(Transform grid)
+    /// <summary>How many of the grid's children are shown (a knife bar's knives).</summary>
+    public static int Shown(Transform grid)
     {
         int n = 0;
         for (int i = 0; i < grid.childCount; i++) if (grid.GetChild(i).gameObject.activeSelf) n++;

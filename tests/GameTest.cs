@@ -58,12 +58,14 @@ public abstract class GameTest : IDisposable
     protected static string Text(string label) { return Get<UILabel>(label).text; }
     protected static bool Shown(string name) { return Player.Find(name).activeInHierarchy; }
     protected static int Coins { get { return Func.instance.Coin; } }
-    protected static int KnivesShown(string bar)
+    protected static int KnivesShown(string bar) { return Player.Shown(Player.Find(bar).transform); }
+
+    /// <summary>Today's daily missions, already chosen (after the separator a dash, their MissionType names).</summary>
+    protected static void SetDailyMissions(string missions)
     {
-        Transform grid = Player.Find(bar).transform;
-        int n = 0;
-        for (int i = 0; i < grid.childCount; i++) if (grid.GetChild(i).gameObject.activeSelf) n++;
-        return n;
+        PlayerPrefs.SetInt("DayLast", DateTime.Now.Day);
+        PlayerPrefs.SetString("MissionDaily", missions);
+        PlayerPrefs.SetString("IDMissionDaily", "0-1-1-1");
     }
 
     /// <summary>The circle at the front, where a thrown knife goes.</summary>
@@ -135,6 +137,18 @@ public abstract class GameTest : IDisposable
     protected static void Pay(string id, ProductType type = ProductType.NonConsumable)
     {
         Get<LormeTix.Services.IAPController>("IAP").ProcessPurchase(new PurchaseEventArgs(new Product(id, type)));
+    }
+
+    /// <summary>Buys the background in its shop, the store paying, and clicks it: it becomes the game's background.</summary>
+    protected void BuyBackground(int id)
+    {
+        Press("MainMenu", "ShowShopBG");
+        Player.Swipe("BGScroll", id - 1);
+        Wait(0.3f);
+        Press("BGShop", "ClickBuy");
+        Pay("gamebg_099", ProductType.Consumable);
+        Press("BG" + id, "Click");
+        Press("MainMenu", "ShowShopBG");
     }
 
     /// <summary>Throws at a clear spot until the stage label changes, then lets the next circle move in.</summary>

@@ -41,13 +41,6 @@ public class GameplayTests : GameTest
         }
     }
 
-    static void SetDailyMissions(string missions)
-    {
-        PlayerPrefs.SetInt("DayLast", DateTime.Now.Day);
-        PlayerPrefs.SetString("MissionDaily", missions);
-        PlayerPrefs.SetString("IDMissionDaily", "0-1-1-1");
-    }
-
     static List<int> Stuck(Circle c)
     {
         var ids = new List<int>();
@@ -62,10 +55,9 @@ public class GameplayTests : GameTest
     [Fact]
     public void Job4_AnApplePaysTwiceTheBackgroundBonusAndCountsFruitMissions()
     {
-        PlayerPrefs.SetString("BG", "1-2-3-4-5-10");
-        PlayerPrefs.SetInt("BGCurrent", 10);
         SetDailyMissions("-HitFruit-HitFruitIn1Turn-PlayEndGame");
         Start();
+        BuyBackground(10);
         Press("MainMenu", "PlayGame");
         // Apples come at random: play on to the first circle that carries one.
         for (int i = 0; i < 8 && !RingAt<Coin>(); i++) Advance();

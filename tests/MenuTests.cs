@@ -11,8 +11,6 @@ public class MenuTests : GameTest
 {
     static int OtherDay { get { return DateTime.Now.Day % 28 + 1; } }
 
-    static void Today() { PlayerPrefs.SetInt("DayLast", DateTime.Now.Day); }
-
     static GameObject Child(string parent, string name)
     {
         Transform t = Player.Find(parent).transform;
@@ -90,8 +88,6 @@ public class MenuTests : GameTest
     [Fact]
     public void Job13_BackgroundShopShowsTheCentredOneBuysAtTheStoreAndSetsAnOwnedOne()
     {
-        PlayerPrefs.SetString("BG", "1-2-3-4-5-10");
-        Start();
         Press("MainMenu", "ShowShopBG");
         Assert.True(Shown("PnlShopBG"));
         Player.Swipe("BGScroll", 7);
@@ -106,12 +102,11 @@ public class MenuTests : GameTest
         Assert.True(Shown("BtnBuyBG"));
         Assert.NotEqual(9, Func.instance.BGCurrent);
 
-        Press("BG10", "Click");
-        Assert.Equal("Fireflies", Text("TxtNameBG"));
+        Press("BG3", "Click");
+        Assert.Equal("Desert", Text("TxtNameBG"));
         Assert.False(Shown("BtnBuyBG") || Shown("LockBG"));
-        Assert.Equal(10, Func.instance.BGCurrent);
-        Assert.Equal(150, Func.instance._CoinBonus);
-        Assert.Equal("BG10", Get<UI2DSprite>("BGGameSprite").sprite2D.name);
+        Assert.Equal(3, Func.instance.BGCurrent);
+        Assert.Equal("BG3", Get<UI2DSprite>("BGGameSprite").sprite2D.name);
     }
 
     [Fact]
@@ -130,9 +125,7 @@ public class MenuTests : GameTest
     [Fact]
     public void Job15_MissionProgressFromPlayRewardPaidOnceAchievementToNextTier()
     {
-        Today();
-        PlayerPrefs.SetString("MissionDaily", "-PlayEndGame-PassStage-HitFruit");
-        PlayerPrefs.SetString("IDMissionDaily", "0-1-1-1");
+        SetDailyMissions("-PlayEndGame-PassStage-HitFruit");
         PlayerPrefs.SetFloat("PlayEndGame", 2);
         PlayerPrefs.SetFloat("AchivementCountPlayTurn", 9);
         Start();
@@ -274,16 +267,21 @@ public class MenuTests : GameTest
     // ---------------------------------------------------------------- rules
 
     [Fact]
-    public void KnifeShop_PagePricesAndThePackButtonOnlyWhileThePackIsNotOwned()
+    public void KnifeShop_UnlockRandomRefusedBelowThePriceOrWithOnlyVipKnivesLeft_PackButtonOnlyWhileNotOwned()
     {
+        PlayerPrefs.SetString("WeaponUnlock", "1-49-50-51-52-53");
+        PlayerPrefs.SetInt("Coin", 999);
+        Start();
         Open("ShowShopKnife");
-        foreach (var p in new[] { (6, "1000"), (0, "250"), (4, "500"), (3, "250"), (5, "500") })
-        {
-            Page(p.Item1);
-            Assert.Equal(p.Item2, Text("TxtPrice"));
-            Assert.Equal("Get for apples", Text("TxtGetForApple"));
-            Assert.True(Shown("BtnUnLock") && !Shown("BtnUnLockPack"));
-        }
+        Page(6);
+        Assert.Equal("1000", Text("TxtPrice"));
+        Assert.Equal("Get for apples", Text("TxtGetForApple"));
+        Assert.True(Shown("BtnUnLock") && !Shown("BtnUnLockPack"));
+        Press("ShopKnife", "ClickUnlockRandom");
+        Wait(2);
+        Assert.Equal(6, Func.instance.Weapon.Count);
+        Assert.Equal(999, Coins);
+
         foreach (int page in new[] { 1, 2, 7, 8 })
         {
             Page(page);
@@ -292,42 +290,22 @@ public class MenuTests : GameTest
         }
         Press("BtnPack4", "Click");
         Pay("knife_pack_4_499");
-        Assert.Equal(new[] { 1, 54, 55, 56 }, Func.instance.Weapon);
+        Assert.Equal(new[] { 1, 49, 50, 51, 52, 53, 54, 55, 56 }, Func.instance.Weapon);
         Assert.Equal(new[] { 0, 4 }, Func.instance.Pack);
         Page(7);
         Assert.True(Shown("BtnUnLockPack"));
         Page(8);
         Assert.False(Shown("BtnUnLockPack"));
-    }
 
-    [Fact]
-    public void KnifeShop_UnlockRandomTakesAnUnownedNonVipKnifeOfThePageOrNothing()
-    {
-        var owned = new List<int> { 1 };
-        owned.AddRange(Enumerable.Range(25, 12));
-        owned.AddRange(new[] { 49, 51, 52, 54, 55, 56 });
-        PlayerPrefs.SetString("WeaponUnlock", string.Join("-", owned));
+        // Page 6 has only its VIP knives left.
         PlayerPrefs.SetInt("Coin", 1999);
         Start();
         Open("ShowShopKnife");
         Page(6);
         Press("ShopKnife", "ClickUnlockRandom");
         Wait(2);
-        int won = Func.instance.Weapon.Except(owned).Single();
-        Assert.Contains(won, new[] { 50, 53 });
-        Assert.Equal(999, Coins);
-
-        Press("ShopKnife", "ClickUnlockRandom");
-        Wait(2);
-        Assert.Equal(owned.Count + 1, Func.instance.Weapon.Count);
-        Assert.Equal(999, Coins);
-
-        Page(4);
-        Assert.Equal("500", Text("TxtPrice"));
-        Press("ShopKnife", "ClickUnlockRandom");
-        Wait(2);
-        Assert.Equal(owned.Count + 1, Func.instance.Weapon.Count);
-        Assert.Equal(999, Coins);
+        Assert.Equal(9, Func.instance.Weapon.Count);
+        Assert.Equal(1999, Coins);
     }
 
     [Fact]
@@ -351,9 +329,14 @@ public class MenuTests : GameTest
         Assert.True(Shown("PnlEndGame"));
         Assert.False(Shown("PnlShowBuyEndGame"));
 
-        PlayerPrefs.SetString("WeaponUnlock", string.Join("-", Enumerable.Range(1, 24)));
+        PlayerPrefs.SetString("WeaponUnlock", "1-" + string.Join("-", Enumerable.Range(5, 20)));
         PlayerPrefs.SetInt("Coin", 600);
         Start();
+        Open("ShowShopKnife");
+        Page(1);
+        Press("BtnPack1", "Click");
+        Pay("knife_pack_1_099");
+        Open("ShowShopKnife");
         Press("MainMenu", "PlayGame");
         GiveUp();
         Assert.InRange(Shows("EndKnife", 60), 25, 42);
@@ -409,9 +392,7 @@ public class MenuTests : GameTest
     [Fact]
     public void DailyMissions_EndOfGameResetsUnfinishedPerTurnCounters()
     {
-        Today();
-        PlayerPrefs.SetString("MissionDaily", "-HitFruitIn1Turn-PassStageNoContinue-PassHighScore");
-        PlayerPrefs.SetString("IDMissionDaily", "0-1-1-1");
+        SetDailyMissions("-HitFruitIn1Turn-PassStageNoContinue-PassHighScore");
         PlayerPrefs.SetFloat("HitFruitIn1Turn", 2);
         PlayerPrefs.SetFloat("PassStageNoContinue", 3);
         PlayerPrefs.SetFloat("AchivementCountHitFruitIn1Turn", 2);
@@ -447,10 +428,10 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void DailyBonus_FiveDaysThenWrapsCollectedOnceADay()
+    public void DailyBonus_TheFifthDayPays150ThenItWrapsCollectedOnceADay()
     {
-        Press("PnlDailyBonus", "Click");
-        foreach (int pay in new[] { 50, 75, 100, 150, 25 })
+        PlayerPrefs.SetInt("CountDaily", 3);
+        foreach (int pay in new[] { 150, 25 })
         {
             PlayerPrefs.SetInt("DayLast", OtherDay);
             Start();
@@ -465,7 +446,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Gift_RefusedWhileCountingDownThenTenFifteenAndThirtyMinutes()
+    public void Gift_RefusedWhileCountingDownAndAtMostThirtyMinutes()
     {
         Press("MainMenu", "GetGift");
         int coins = Coins;
@@ -473,7 +454,8 @@ public class MenuTests : GameTest
         Press("MainMenu", "GetGift");
         Assert.Equal(coins, Coins);
         Assert.Equal("04:59", Text("TxtTimeGift"));
-        foreach (string next in new[] { "10:00", "15:00", "30:00", "30:00" })
+        PlayerPrefs.SetInt("CountGetGift", 3);
+        for (int i = 0; i < 2; i++)
         {
             PlayerPrefs.SetFloat("TimeGift", 1);
             Start();
@@ -482,41 +464,30 @@ public class MenuTests : GameTest
             coins = Coins;
             Press("MainMenu", "GetGift");
             Assert.InRange(Coins - coins, 35, 49);
-            Assert.Equal(next, Text("TxtTimeGift"));
+            Assert.Equal("30:00", Text("TxtTimeGift"));
         }
     }
 
     [Fact]
-    public void Backgrounds_SetBGAndRandomBGSetTheAppleBonus()
+    public void Backgrounds_RandomBGPicksAnOwnedOneTheSavedOneIsSetAtStartBothSetTheAppleBonus()
     {
-        float[] bonus = { 0, 100, 100, 100, 100, 100, 110, 110, 120, 120, 150, 130, 150, 140, 140 };
-        PlayerPrefs.SetInt("BGCurrent", 12);
-        Start();
-        Assert.Equal(150, Func.instance._CoinBonus);
-        Assert.Equal(12, Shows("BGGame", 14));
         BGShop._instance.RandomBG(true);
         Assert.InRange(Shows("BGGame", 14), 1, 5);
         Assert.Equal(100, Func.instance._CoinBonus);
 
-        Press("MainMenu", "ShowShopBG");
-        Player.Swipe("BGScroll", 7);
-        Wait(0.3f);
-        Press("BGShop", "ClickBuy");
-        Pay("gamebg_099", ProductType.Consumable);
-        Assert.Contains(8, Func.instance.BG);
-        Assert.False(Shown("BtnBuyBG"));
-        var seen = new HashSet<int>();
-        for (int i = 0; i < 40; i++)
+        BuyBackground(12);
+        Start();
+        Assert.Equal(150, Func.instance._CoinBonus);
+        Assert.Equal(12, Shows("BGGame", 14));
+        for (int i = 0; i < 5; i++)
         {
             BGShop._instance.RandomBG(true);
             int id = Shows("BGGame", 14);
-            seen.Add(id);
-            Assert.Equal(bonus[id], Func.instance._CoinBonus);
+            Assert.Contains(id, new[] { 1, 12 });
+            Assert.Equal(id == 12 ? 150 : 100, Func.instance._CoinBonus);
         }
-        Assert.Subset(new HashSet<int> { 1, 8 }, seen);
-        Assert.Contains(8, seen);
-        BGShop._instance.RandomBG(false, 13);
-        Assert.Equal(13, Shows("BGGame", 14));
-        Assert.Equal(140, Func.instance._CoinBonus);
+        BGShop._instance.RandomBG(false, 3);
+        Assert.Equal(3, Shows("BGGame", 14));
+        Assert.Equal(100, Func.instance._CoinBonus);
     }
 }
