@@ -44,5 +44,5 @@ public class UIButtonMessage : MonoBehaviour
 
     void OnClick() { if (trigger == Trigger.OnClick) Send(); }
     void OnPress(bool isPressed) { if (trigger == (isPressed ? Trigger.OnPress : Trigger.OnRelease)) Send(); }
-    void Send() { if (enabled && target != null) target.SendMessage(functionName); }
+    void Send() { target.SendMessage(functionName); }
 }
