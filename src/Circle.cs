@@ -199,7 +199,7 @@ public class Circle :MonoBehaviour {
 	    _AllKnifes.Clear();
 	    _AllCoin.Clear();
 	    if (AngleCoin.Count != 0 || AngleBomb.Count != 0) {
-		    _TweenRotateApple.to = new Vector3(0, 360 * y / -y,0);
+		    _TweenRotateApple.to = new Vector3(0, -360 * Mathf.Sign(y),0);
 		    _TweenRotateApple.animationCurve = _AnimationCurvesAppleAndBomb[Random.Range(0,_AnimationCurvesAppleAndBomb.Count)];
 		    _TweenRotateApple.ResetToBeginning();
 		    _TweenRotateApple.PlayForward();
@@ -243,6 +243,7 @@ public class Circle :MonoBehaviour {
 	   while (!next) {
 		   int Random = UnityEngine.Random.Range(0, _AllMaterialCircle.Count);
 		   if (!NoUse.Contains(Random)) {
+			   ID = Random;
 			   foreach (MeshRenderer meshRenderer in _AllMeshRender) {
 				   meshRenderer.material = _AllMaterialCircle[Random];
 			   }   

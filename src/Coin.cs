@@ -12,6 +12,10 @@ public class Coin : MonoBehaviour {
 	[SerializeField] private List<Rigidbody> _Part;
 
 	[SerializeField] private List<MeshCollider> meshColliders;
+
+	private Vector3[] _PosPart = new Vector3[2];
+
+	private Vector3[] _RotPart = new Vector3[2];
 	
 	public void Down() {
 
@@ -53,6 +57,8 @@ public class Coin : MonoBehaviour {
 			for (int i = 0; i < 2; i++) {
 				meshColliders[i] = _gameObject.transform.GetChild(i).GetComponent<MeshCollider>();
 				_Part[i] = _gameObject.transform.GetChild(i).GetComponent<Rigidbody>();
+				_PosPart[i] = _Part[i].transform.localPosition;
+				_RotPart[i] = _Part[i].transform.localEulerAngles;
 			}
 		}
 
@@ -73,6 +79,11 @@ public class Coin : MonoBehaviour {
 		
 		for (int i = 0; i < transform.childCount; i++) {
 			transform.GetChild(i).transform.localPosition = Vector3.zero;
+		}
+
+		for (int i = 0; i < 2; i++) {
+			_Part[i].transform.localPosition = _PosPart[i];
+			_Part[i].transform.localEulerAngles = _RotPart[i];
 		}
 
 		foreach (Rigidbody r in _Part) {

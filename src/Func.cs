@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using SimpleJSON;
 
@@ -32,7 +33,7 @@ public class Func : MonoBehaviour
     }
     Vector3 StringToVector(string s)
     {
-        return new Vector3(float.Parse(s.Split(':')[0]), float.Parse(s.Split(':')[1]), float.Parse(s.Split(':')[2]));
+        return new Vector3(float.Parse(s.Split(':')[0], CultureInfo.InvariantCulture), float.Parse(s.Split(':')[1], CultureInfo.InvariantCulture), float.Parse(s.Split(':')[2], CultureInfo.InvariantCulture));
     }
     public Vector3 GetPosiKnife(int angle)
     {

@@ -81,6 +81,7 @@ public class Knife : MonoBehaviour
         {
             ContactPoint contact = collision.contacts[0];
             _IsHitKnife = true;
+            _ObjectHitBeforeClickContinue = collision.gameObject;
             _rigi.constraints = RigidbodyConstraints.None;
             var _dir = UnityEngine.Random.Range(180f, 360f);
             Vector3 _ab = new Vector3(UnityEngine.Random.Range(0f, 180f), _dir, _dir);

@@ -128,6 +128,7 @@ public class MainMenu : MonoBehaviour
         SetCoin(0);
         _instance = this;
         _CoroGetGift = StartCoroutine(_GiftTimeCoutDown(TimeGift));
+        if (TimeGift <= 0) _CoroGetGift = null;
 
         _TxtBestStage.text = "Stage:" + Func.instance.StageBest;
         _TxtBestScore.text = "Best:" + Func.instance.ScoreBest;
@@ -594,10 +595,10 @@ public class MainMenu : MonoBehaviour
     void ShowDailyBonus()
     {
         StartCoroutine(_Delay());
-        if (Func.instance.CountDaily <= 4 && Func.instance.DayLast != DateTime.Now.Day)
+        if (Func.instance.CountDaily <= 4 && Func.instance.DayLast != (DateTime.Today - DateTime.MinValue).Days)
         {
             _PnlDailyBonus.SetActive(true);
-            Func.instance.DayLast = DateTime.Now.Day;
+            Func.instance.DayLast = (DateTime.Today - DateTime.MinValue).Days;
             Func.instance.CountDaily++;
             _EffectShowTextGame.SetActive(false);
             if (Func.instance.CountDaily > 4)

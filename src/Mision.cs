@@ -206,13 +206,12 @@ public class Mision : MonoBehaviour
 			// mission i uses entry i + 1.
 			JSONNode _iDataMisison = Func.instance.GetDataMisison(_AllMissionDaily[i], Func.instance.IDMissionDaily[i + 1]);
 			float _end = _iDataMisison["End"].AsFloat;
-			// The high-score mission's target is the current best score, but the percent below
-			// still divides by the data's End.
+			// The high-score mission's target is the current best score.
 			if (_AllMissionDaily[i] == MissionType.PassHighScore)
 			{
 				_end = Func.instance.ScoreBest;
 			}
-			_btn.SetData(_iDataMisison["Text"], Func.instance.GetCountMissionDaily(_AllMissionDaily[i]), _end, (float)Func.instance.GetCountMissionDaily(_AllMissionDaily[i]) / (float)_iDataMisison["End"].AsFloat, _AllMissionDaily[i], _iDataMisison["Reward"].AsInt, true, _ParentDailyMission);
+			_btn.SetData(_iDataMisison["Text"], Func.instance.GetCountMissionDaily(_AllMissionDaily[i]), _end, (float)Func.instance.GetCountMissionDaily(_AllMissionDaily[i]) / _end, _AllMissionDaily[i], _iDataMisison["Reward"].AsInt, true, _ParentDailyMission);
 
 			_AllBtnMissonDaily.Add(_btn);
 		}

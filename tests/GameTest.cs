@@ -63,7 +63,7 @@ public abstract class GameTest : IDisposable
     /// <summary>Today's daily missions, already chosen (after the separator a dash, their MissionType names).</summary>
     protected static void SetDailyMissions(string missions)
     {
-        PlayerPrefs.SetInt("DayLast", DateTime.Now.Day);
+        PlayerPrefs.SetInt("DayLast", (DateTime.Today - DateTime.MinValue).Days);
         PlayerPrefs.SetString("MissionDaily", missions);
         PlayerPrefs.SetString("IDMissionDaily", "0-1-1-1");
     }

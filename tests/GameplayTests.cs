@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -59,8 +60,17 @@ public class GameplayTests : GameTest
         Start();
         BuyBackground(10);
         Press("MainMenu", "PlayGame");
+        GiveUp();
+        // The next board is built on a device whose locale writes decimals with a comma.
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
+        Press("MainMenu", "ReplayGame");
         // Apples come at random: play on to the first circle that carries one.
         for (int i = 0; i < 8 && !RingAt<Coin>(); i++) Advance();
+        Transform ring = Front().transform.GetChild(1);
+        for (int i = 0; i < ring.childCount; i++) if (ring.GetChild(i).GetComponent<Coin>() != null && ring.GetChild(i).gameObject.activeSelf) Assert.Equal(0.5f, ring.GetChild(i).localPosition.magnitude, 3);
         int coins = Coins;
         float fruit = Saved("HitFruit"), fruitTurn = Saved("HitFruitIn1Turn"), fruitA = Saved("AchivementCountHitFruit");
         ThrowAt<Coin>();
@@ -68,6 +78,7 @@ public class GameplayTests : GameTest
         Assert.Equal(Coins.ToString(), Text("TxtCoin"));
         Assert.Equal(new[] { fruit + 1, fruitTurn + 1, fruitA + 1 }, new[] { Saved("HitFruit"), Saved("HitFruitIn1Turn"), Saved("AchivementCountHitFruit") });
         Assert.Equal(fruitTurn + 1, Saved("AchivementCountHitFruitIn1Turn"));
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
     }
 
     [Fact]

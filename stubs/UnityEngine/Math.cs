@@ -181,6 +181,8 @@ namespace UnityEngine
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float Abs(float v) { return Math.Abs(v); }
+        /// <summary>1 for zero and above, else -1.</summary>
+        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
     }
 
     public static class Random

@@ -135,7 +135,7 @@ namespace UnityEngine
             var c = new Coroutine { owner = owner, routine = routine };
             coroutines.Add(c);
             Step(c);
-            return c.done ? null : c;
+            return c;
         }
 
         internal static void StopAll(MonoBehaviour owner)
