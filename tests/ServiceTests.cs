@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 using LormeTix.Bridge;
 using LormeTix.CrossPromotion;
 using LormeTix.Services;
@@ -222,6 +223,26 @@ public class ServiceTests : GameTest
         Assert.Equal(new[] { "https://play.google.com/store/apps/details?id=com.example.promoone" }, Lines(mark, "Application.OpenURL: "));
         Press("ADsPromotion", "CloseVideo");
         Assert.False(Shown("PnlVideo"));
+
+        // A video and icon the server can't send are not kept: the next start downloads them.
+        string root = Path.Combine(Application.temporaryCachePath, "www"), was = Environment.GetEnvironmentVariable("WWW_ROOT");
+        foreach (string f in Directory.GetFiles(was, "*", SearchOption.AllDirectories))
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(root, Path.GetRelativePath(was, f))));
+            if (!f.EndsWith("promoone.mp4") && !f.EndsWith("promoone-icon.png")) File.Copy(f, Path.Combine(root, Path.GetRelativePath(was, f)));
+        }
+        File.Delete(video);
+        Environment.SetEnvironmentVariable("WWW_ROOT", root);
+        Start();
+        Until(() => Shown("PromoBanner"));
+        Thread.Sleep(100);
+        Wait(0.1f);
+        Environment.SetEnvironmentVariable("WWW_ROOT", was);
+        Assert.False(File.Exists(video) || Shown("PromoIcon"));
+        PlayerPrefs.SetInt("ShowCount", 0);
+        Start();
+        Until(() => Shown("PromoIcon") && Video.url == video);
+        Assert.Equal(File.ReadAllBytes(Www("promo-data.example/promoone.mp4")), File.ReadAllBytes(video));
     }
 
     [Fact]

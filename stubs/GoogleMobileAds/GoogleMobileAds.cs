@@ -62,6 +62,9 @@ namespace GoogleMobileAds.Api
             Debug.Log("[admob] interstitial shown: " + id);
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <summary>Releases the ad: it is no longer loaded and raises no more events.</summary>
+        public void Destroy() { loaded = false; OnAdClosed = null; }
     }
 
     /// <summary>One shared instance; a shown video must be loaded again.</summary>

@@ -32,6 +32,8 @@ namespace UnityEngine
         public bool isDone { get { return fetch.IsCompleted; } }
         public byte[] bytes { get { return fetch.Status == TaskStatus.RanToCompletion ? fetch.Result : new byte[0]; } }
         public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
+        /// <summary>Why the download failed; null when it did not.</summary>
+        public string error { get { return fetch.IsFaulted ? fetch.Exception.GetBaseException().Message : null; } }
 
         static async Task<byte[]> Fetch(string url)
         {

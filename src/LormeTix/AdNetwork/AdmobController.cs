@@ -141,6 +141,7 @@ namespace LormeTix.AdNetwork
         /// </summary>
         void InterstitialAd_OnAdClosed(object sender, EventArgs e)
         {
+            interstitialAd.Destroy();
             AdmobRequestInterstitial();
 
             if (onIntersitialClose != null)

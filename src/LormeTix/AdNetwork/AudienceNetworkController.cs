@@ -154,7 +154,7 @@ namespace LormeTix.AdNetwork
                 bannerAdFAN.Show(AdPosition.BOTTOM);
                 return true;
             }
-            return true;
+            return false;
         }
     }
 }

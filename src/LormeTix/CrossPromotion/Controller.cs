@@ -110,12 +110,15 @@ namespace LormeTix.CrossPromotion
             while (!isReady)
             {
                 // The callback runs when the request finishes, which may be after the wait. An
-                // empty response changes nothing.
+                // empty response, or one that is not a list, changes nothing.
                 loader.GetText(getURL, (result) =>
                 {
                     if (!string.IsNullOrEmpty(result))
                     {
                         var jsonArray = JSON.Parse(result) as JSONArray;
+                        if (jsonArray == null)
+                            return;
+                        allAppData.Clear();
                         foreach (JSONNode jNode in jsonArray)
                         {
                             var appData = new AppData(jNode);

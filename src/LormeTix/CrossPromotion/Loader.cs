@@ -61,8 +61,8 @@ namespace LormeTix.CrossPromotion
         }
 
         /// <summary>
-        /// For an empty URL nothing is requested and the callback never runs. The WWW is disposed
-        /// after the callback, so callers must copy what they need inside it.
+        /// For an empty URL nothing is requested, and for a failed download the callback never
+        /// runs. The WWW is disposed after the callback, so callers must copy what they need inside it.
         /// </summary>
         IEnumerator loadFileFromURL(string url, System.Action<WWW> callback)
         {
@@ -71,7 +71,7 @@ namespace LormeTix.CrossPromotion
                 using (WWW www = new WWW(url))
                 {
                     yield return www;
-                    if (www.isDone && www != null)
+                    if (www.isDone && www != null && string.IsNullOrEmpty(www.error))
                         callback.Invoke(www);
                 }
             }

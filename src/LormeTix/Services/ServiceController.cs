@@ -48,6 +48,7 @@ namespace LormeTix.Services
             else
             {
                 Destroy(gameObject);
+                return;
             }
 
             var result = SimpleJSON.JSONClass.Parse(adId.text);
@@ -87,7 +88,7 @@ namespace LormeTix.Services
                 using (WWW www = new WWW(url))
                 {
                     yield return www;
-                    if (www.isDone && www != null)
+                    if (www.isDone && www != null && string.IsNullOrEmpty(www.error))
                     {
                         callback(www);
                     }
