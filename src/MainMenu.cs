@@ -595,10 +595,11 @@ public class MainMenu : MonoBehaviour
     void ShowDailyBonus()
     {
         StartCoroutine(_Delay());
-        if (Func.instance.CountDaily <= 4 && Func.instance.DayLast != (DateTime.Today - DateTime.MinValue).Days)
+        int today = (DateTime.Today - DateTime.MinValue).Days;
+        if (Func.instance.CountDaily <= 4 && Func.instance.DayLast != today)
         {
             _PnlDailyBonus.SetActive(true);
-            Func.instance.DayLast = (DateTime.Today - DateTime.MinValue).Days;
+            Func.instance.DayLast = today;
             Func.instance.CountDaily++;
             _EffectShowTextGame.SetActive(false);
             if (Func.instance.CountDaily > 4)

@@ -78,7 +78,6 @@ public class GameplayTests : GameTest
         Assert.Equal(Coins.ToString(), Text("TxtCoin"));
         Assert.Equal(new[] { fruit + 1, fruitTurn + 1, fruitA + 1 }, new[] { Saved("HitFruit"), Saved("HitFruitIn1Turn"), Saved("AchivementCountHitFruit") });
         Assert.Equal(fruitTurn + 1, Saved("AchivementCountHitFruitIn1Turn"));
-        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
     }
 
     [Fact]

@@ -228,8 +228,9 @@ public class ServiceTests : GameTest
         string root = Path.Combine(Application.temporaryCachePath, "www"), was = Environment.GetEnvironmentVariable("WWW_ROOT");
         foreach (string f in Directory.GetFiles(was, "*", SearchOption.AllDirectories))
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(root, Path.GetRelativePath(was, f))));
-            if (!f.EndsWith("promoone.mp4") && !f.EndsWith("promoone-icon.png")) File.Copy(f, Path.Combine(root, Path.GetRelativePath(was, f)));
+            string to = Path.Combine(root, Path.GetRelativePath(was, f));
+            Directory.CreateDirectory(Path.GetDirectoryName(to));
+            if (!f.EndsWith("promoone.mp4") && !f.EndsWith("promoone-icon.png")) File.Copy(f, to);
         }
         File.Delete(video);
         Environment.SetEnvironmentVariable("WWW_ROOT", root);
