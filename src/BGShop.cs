@@ -106,7 +106,7 @@ public class BGShop : MonoBehaviour
 
     }
 
-    public void CLickButotn(Transform tran)
+    public void ClickButton(Transform tran)
     {
         _centerOnChild.CenterOn(tran);
         SetButtonNow();
@@ -237,25 +237,25 @@ public class BGShop : MonoBehaviour
                 else
                 {
                     List<int> list = Func.instance.BG;
-                    List<int> _Delete = new List<int>();
+                    List<int> _Candidates = new List<int>();
                     foreach (var item in list)
                     {
                         // Only owned IDs above 5 are candidates.
                         if (item > 5)
                         {
-                            _Delete.Add(item);
+                            _Candidates.Add(item);
                         }
                     }
 
                     // Int Random.Range excludes the upper bound; at least one owned ID above 5 is
                     // needed for the else branch.
-                    if (_Delete.Count > 1)
+                    if (_Candidates.Count > 1)
                     {
-                        id = _Delete[Random.Range(0, _Delete.Count)];
+                        id = _Candidates[Random.Range(0, _Candidates.Count)];
                     }
                     else
                     {
-                        id = _Delete[0];
+                        id = _Candidates[0];
                     }
                 }
             }

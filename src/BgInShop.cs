@@ -27,7 +27,7 @@ public class BgInShop : MonoBehaviour
     public void Click()
     {
         // Centres this item in the list; an owned one is then applied as the in-game background.
-        BGShop._instance.CLickButotn(transform);
+        BGShop._instance.ClickButton(transform);
         if (Func.instance.BG.Contains(ID))
         {
             BGShop._instance.SetBG(ID);
@@ -64,8 +64,8 @@ public class BgInShop : MonoBehaviour
 
         // Scale grows as the item nears _TransCheck; with defaults it ranges 0.25/0.5=0.5 far away
         // to 0.25/0.25=1 centred.
-        float _DistanceAnd = Mathf.Abs(_TransCheck.position.x - transform.position.x);
-        float clampedDistance = Mathf.Clamp(_DistanceAnd, _min, _max);
+        float distance = Mathf.Abs(_TransCheck.position.x - transform.position.x);
+        float clampedDistance = Mathf.Clamp(distance, _min, _max);
         float newScale = scaledistance / clampedDistance;
         transform.localScale = Vector3.one * newScale;
     }

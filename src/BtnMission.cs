@@ -59,11 +59,11 @@ public class BtnMission : MonoBehaviour
 			{
 				Func.instance.TiendoAchivement(_typeA, -Func.instance.TiendoAchivement(_typeA));
 				string muctieu = (string)dataAchivement["Text"];
-				float num = Func.instance.TiendoAchivement(_typeA);
-				float num2 = (float)dataAchivement["End"];
-				float fillImage = num / num2;
+				float tiendohientai = Func.instance.TiendoAchivement(_typeA);
+				float tiendocuoi = (float)dataAchivement["End"];
+				float fillImage = tiendohientai / tiendocuoi;
 				int coinReward = (int)dataAchivement["Reward"];
-				SetData(muctieu, num, num2, fillImage, _typeA, coinReward, false);
+				SetData(muctieu, tiendohientai, tiendocuoi, fillImage, _typeA, coinReward, false);
 				if (_typeA == Achivement.PassThreeStage)
 				{
 					_LevelNeed = dataAchivement["LevelNeed"].AsFloat;

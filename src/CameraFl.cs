@@ -38,15 +38,15 @@ public class CameraFl : MonoBehaviour
 		}
 	}
 
-	public void Set(Vector3 Posifrom, Vector3 Posito, Vector3 RoatFrom, Vector3 RoatTo, float duration)
+	public void Set(Vector3 Posifrom, Vector3 Posito, Vector3 RotaFrom, Vector3 RotaTo, float duration)
 	{
 		tweenPosition.ResetToBeginning();
 		tweenPosition.from = Posifrom;
 		tweenPosition.to = Posito;
 		tweenPosition.enabled = true;
 		tweenRotation.ResetToBeginning();
-		tweenRotation.from = RoatFrom;
-		tweenRotation.to = RoatTo;
+		tweenRotation.from = RotaFrom;
+		tweenRotation.to = RotaTo;
 		tweenRotation.enabled = true;
 		tweenRotation.duration = (tweenPosition.duration = duration);
 	}

@@ -72,14 +72,14 @@ public class Circle :MonoBehaviour {
     public void ResetCircle() {
 	    foreach (Knife k in _AllKnifes) {
 		    if (k != null) {
-			    k.transform.SetParent(ObjectPool.instance.transform);
+			    k.transform.SetParent(ObjectPool._instance.transform);
 			    k.gameObject.Recycle();   
 		    }
 		    
 	    }
 
 	    foreach (Coin c in _AllCoin) {
-		    c.transform.SetParent(ObjectPool.instance.transform);
+		    c.transform.SetParent(ObjectPool._instance.transform);
 		    c.gameObject.Recycle();
 	    }
 
@@ -219,40 +219,40 @@ public class Circle :MonoBehaviour {
 	    }
 
 	    for (int i = 0; i < AngleBomb.Count; i++) {
-		    Bomb Bomb = bombPrefabs.Spawn(_TweenRotateApple.transform);
-		    Bomb.ResetBomb();
-		    Bomb.transform.localPosition = new Vector3(Func.instance.GetPosiKnife(AngleBomb[i]).x, 0,
+		    Bomb bomb = bombPrefabs.Spawn(_TweenRotateApple.transform);
+		    bomb.ResetBomb();
+		    bomb.transform.localPosition = new Vector3(Func.instance.GetPosiKnife(AngleBomb[i]).x, 0,
 			    Func.instance.GetPosiKnife(AngleBomb[i]).z);
-		    Bomb.gameObject.layer = layer;
-		    _AllBomb.Add(Bomb);
+		    bomb.gameObject.layer = layer;
+		    _AllBomb.Add(bomb);
 	    }
 	    
-	    RoateCircle();
+	    RotateCircle();
     }
 
     public void SetMaterial() {
-	   int Random = UnityEngine.Random.Range(0, _AllMaterialCircle.Count);
-	   ID = Random;
+	   int random = UnityEngine.Random.Range(0, _AllMaterialCircle.Count);
+	   ID = random;
 	   foreach (MeshRenderer meshRenderer in _AllMeshRender) {
-		   meshRenderer.material = _AllMaterialCircle[Random];
+		   meshRenderer.material = _AllMaterialCircle[random];
 	   }
     }
 
     public void SetMaterial(List<int> NoUse) {
 	   bool next = false;
 	   while (!next) {
-		   int Random = UnityEngine.Random.Range(0, _AllMaterialCircle.Count);
-		   if (!NoUse.Contains(Random)) {
-			   ID = Random;
+		   int random = UnityEngine.Random.Range(0, _AllMaterialCircle.Count);
+		   if (!NoUse.Contains(random)) {
+			   ID = random;
 			   foreach (MeshRenderer meshRenderer in _AllMeshRender) {
-				   meshRenderer.material = _AllMaterialCircle[Random];
+				   meshRenderer.material = _AllMaterialCircle[random];
 			   }   
 			   next = true;
 		   }
 	   }
     }
 
-    public void RoateCircle() {
+    public void RotateCircle() {
 	   _tweenRotation.ResetToBeginning();
 	   _tweenRotation.enabled = true;
 	   _tweenRotation.PlayForward();

@@ -40,13 +40,13 @@ public class Coin : MonoBehaviour {
 
 		if (collider == null) {
 			collider = GetComponent<Collider>();
-			int Random = UnityEngine.Random.Range(0, transform.childCount - 1);
+			int random = UnityEngine.Random.Range(0, transform.childCount - 1);
 			
 			float _randomInFloat = UnityEngine.Random.Range(0f, 100f);
-			if (_randomInFloat >= 50) Random = 0;
+			if (_randomInFloat >= 50) random = 0;
 			GameObject _gameObject = null;
 			for (int i = 0; i < transform.childCount - 1; i++) {
-				if (Random == i) {
+				if (random == i) {
 					transform.GetChild(i).gameObject.SetActive(true);
 					_gameObject = transform.GetChild(i).gameObject;
 				}
@@ -102,10 +102,10 @@ public class Coin : MonoBehaviour {
 			r.isKinematic = false;
 		}
 
-		Vector3 Direction = new Vector3(direction.x * 5, direction.y * 5);
+		Vector3 force = new Vector3(direction.x * 5, direction.y * 5);
 		
-		_Part[0].AddForce(-Direction,ForceMode.Impulse);
-		_Part[1].AddForce(Direction,ForceMode.Impulse);
+		_Part[0].AddForce(-force,ForceMode.Impulse);
+		_Part[1].AddForce(force,ForceMode.Impulse);
 		
 		_Part[0].angularVelocity = new Vector3(0,Random.Range(0f,5f));
 		_Part[1].angularVelocity = new Vector3(0,Random.Range(0f,-5f)); 

@@ -42,7 +42,7 @@ public class GamePlayCTl : MonoBehaviour
     private int _Stage = 1;
     private int _Turn = 1;
     private int layer = 9;
-    private float TimeSetECECECECEC = 3;
+    private float _DurationEasyTurn = 3;
 
     //----------------Set Level-----------------
     [Space(30)]
@@ -72,7 +72,6 @@ public class GamePlayCTl : MonoBehaviour
     private Circle circle;
     private int turnx;
     private int HeathBar;
-    private int circlrasdas;
 
     [SerializeField]
     private GameObject _PnlUiGamePlay;
@@ -208,8 +207,8 @@ public class GamePlayCTl : MonoBehaviour
     [SerializeField]
     private ParticleSystem _EffectBreakWoodWhenBonus;
 
-    private int _CountToCallMeoMeo;
-    private int _PointToCheckCallMeoMeo;
+    private int _CountToSaveProgress;
+    private int _PointToSaveProgress;
 
     [Space(30)]
     [Header("UI Boss DF")]
@@ -374,7 +373,7 @@ public class GamePlayCTl : MonoBehaviour
                 Func.instance.LevelHienTai = 2;
             }
         }
-        _CircleCurrent.RoateCircle();
+        _CircleCurrent.RotateCircle();
         _vectorOldCircle0 = _CircleCurrent.transform.position;
 
         HeathBar = _CircleCurrent.Health;
@@ -420,11 +419,11 @@ public class GamePlayCTl : MonoBehaviour
     {
         int Health = 0;
         List<int> allAngle = new List<int>();
-        List<int> AppleAnglea = new List<int>();
-        List<int> KnifeAnglea = new List<int>();
+        List<int> AppleAngle = new List<int>();
+        List<int> KnifeAngle = new List<int>();
         AnimationCurve animationCurve = null;
         float angleTo = 0;
-        float Duratinon = 0;
+        float Duration = 0;
 
         UITweener.Style style = UITweener.Style.Loop;
 
@@ -434,24 +433,24 @@ public class GamePlayCTl : MonoBehaviour
                 if (turn % 5 == 0)
                 {
                     var a = Random.Range(1, 21);
-                    var Ramdom = Random.Range(1, 11);
+                    var boss = Random.Range(1, 11);
                     if (_Stage == 5)
                     {
-                        Ramdom = 1;
+                        boss = 1;
                     }
-                    node = Func.instance.NodeBossCircleData(Ramdom);
+                    node = Func.instance.NodeBossCircleData(boss);
                     animationCurve = _TurnBoss[node["Type"].AsInt - 1]._animationCurve;
                     angleTo = _TurnBoss[node["Type"].AsInt - 1].AngleTo;
-                    Duratinon = _TurnBoss[node["Type"].AsInt - 1].Duration;
+                    Duration = _TurnBoss[node["Type"].AsInt - 1].Duration;
                     style = _TurnBoss[node["Type"].AsInt - 1].Style;
                     Health = node["Heath"].AsInt;
-                    AppleAnglea = Func.instance.ConvertStringToInt(node["AngleApple"].Value);
-                    KnifeAnglea = Func.instance.ConvertStringToInt(node["AngleKnife"].Value);
+                    AppleAngle = Func.instance.ConvertStringToInt(node["AngleApple"].Value);
+                    KnifeAngle = Func.instance.ConvertStringToInt(node["AngleKnife"].Value);
                     if (_Stage == 5)
                     {
                         animationCurve = _TurnNormal[0]._animationCurve;
                         angleTo = _TurnNormal[0].AngleTo;
-                        Duratinon = _TurnNormal[0].Duration;
+                        Duration = _TurnNormal[0].Duration;
                         style = _TurnNormal[0].Style;
                     }
 
@@ -478,7 +477,7 @@ public class GamePlayCTl : MonoBehaviour
                     node = Func.instance.NodeCircleData(turnx);
                     animationCurve = _TurnNormal[node["Type"].AsInt - 1]._animationCurve;
                     angleTo = _TurnNormal[node["Type"].AsInt - 1].AngleTo;
-                    Duratinon = _TurnNormal[node["Type"].AsInt - 1].Duration;
+                    Duration = _TurnNormal[node["Type"].AsInt - 1].Duration;
                     style = _TurnNormal[node["Type"].AsInt - 1].Style;
                     Health = Random.Range(int.Parse(node["Heath"].Value.Split('-')[0]), int.Parse(node["Heath"].Value.Split('-')[1]) + 1);
 
@@ -493,7 +492,7 @@ public class GamePlayCTl : MonoBehaviour
                     }
                     if (a != 0)
                     {
-                        KnifeAnglea = Func.instance.AllAngleKnife(a);
+                        KnifeAngle = Func.instance.AllAngleKnife(a);
                     }
 
                     float ramNumApple = Random.Range(0, 100f);
@@ -503,11 +502,11 @@ public class GamePlayCTl : MonoBehaviour
                         do
                         {
                             var ra = Random.Range(0, _AngleApple.Count);
-                            if (!KnifeAnglea.Contains(_AngleApple[ra]) && !AppleAnglea.Contains(_AngleApple[ra]) && con != 0)
+                            if (!KnifeAngle.Contains(_AngleApple[ra]) && !AppleAngle.Contains(_AngleApple[ra]) && con != 0)
                             {
-                                AppleAnglea.Add(_AngleApple[ra]);
+                                AppleAngle.Add(_AngleApple[ra]);
                             }
-                        } while (con != AppleAnglea.Count && con != 0);
+                        } while (con != AppleAngle.Count && con != 0);
                     }
                     circle = _CirclePrefabs.Spawn(ObjectPool._instance.transform, vector);
                     circle.SetMaterial();
@@ -515,23 +514,23 @@ public class GamePlayCTl : MonoBehaviour
 
                 if (_Stage >= 4 && _Stage <= 9)
                 {
-                    Duratinon += 3;
+                    Duration += 3;
 
                 }
                 if (_Stage > 20 && _Stage < 30)
                 {
-                    if (Duratinon > 5)
-                        Duratinon -= 0.5f;
+                    if (Duration > 5)
+                        Duration -= 0.5f;
                 }
                 else if (_Stage > 30 && _Stage < 40)
                 {
-                    if (Duratinon > 5)
-                        Duratinon -= 1;
+                    if (Duration > 5)
+                        Duration -= 1;
                 }
                 else if (_Stage > 40)
                 {
-                    if (Duratinon > 5)
-                        Duratinon -= 1.5f;
+                    if (Duration > 5)
+                        Duration -= 1.5f;
                 }
 
                 break;
@@ -540,14 +539,14 @@ public class GamePlayCTl : MonoBehaviour
                 var ra1 = 0;
                 if (turn % 5 == 0)
                 {
-                    var Ramdom = Random.Range(1, 11);
-                    node = Func.instance.NodeBossCircleData(Ramdom);
+                    var boss = Random.Range(1, 11);
+                    node = Func.instance.NodeBossCircleData(boss);
                     animationCurve = _TurnBoss[node["Type"].AsInt - 1]._animationCurve;
                     angleTo = _TurnBoss[node["Type"].AsInt - 1].AngleTo;
-                    Duratinon = _TurnBoss[node["Type"].AsInt - 1].Duration;
+                    Duration = _TurnBoss[node["Type"].AsInt - 1].Duration;
                     style = _TurnBoss[node["Type"].AsInt - 1].Style;
                     Health = node["Heath"].AsInt;
-                    AppleAnglea = Func.instance.ConvertStringToInt(node["AngleApple"].Value);
+                    AppleAngle = Func.instance.ConvertStringToInt(node["AngleApple"].Value);
                 }
                 else
                 {
@@ -562,7 +561,7 @@ public class GamePlayCTl : MonoBehaviour
 
                     animationCurve = _TurnNormal[ra1]._animationCurve;
                     angleTo = _TurnNormal[ra1].AngleTo;
-                    Duratinon = _TurnNormal[ra1].Duration;
+                    Duration = _TurnNormal[ra1].Duration;
                     style = _TurnNormal[ra1].Style;
 
                     var a = Random.Range(2, 5);
@@ -573,11 +572,11 @@ public class GamePlayCTl : MonoBehaviour
                         do
                         {
                             var ra = Random.Range(0, _AngleApple.Count);
-                            if (!AppleAnglea.Contains(_AngleApple[ra]) && con != 0)
+                            if (!AppleAngle.Contains(_AngleApple[ra]) && con != 0)
                             {
-                                AppleAnglea.Add(_AngleApple[ra]);
+                                AppleAngle.Add(_AngleApple[ra]);
                             }
-                        } while (con != AppleAnglea.Count && con != 0);
+                        } while (con != AppleAngle.Count && con != 0);
                     }
                 }
 
@@ -590,7 +589,7 @@ public class GamePlayCTl : MonoBehaviour
                 {
                     circle = _AllCirClePrefabs[Random.Range(0, _AllCirClePrefabs.Count)].Spawn(ObjectPool._instance.transform, vector);
                 }
-                Duratinon += 2f;
+                Duration += 2f;
                 break;
             default:
                 break;
@@ -600,23 +599,23 @@ public class GamePlayCTl : MonoBehaviour
         if (_Turn <= 5 && animationCurve != _TurnNormal[0]._animationCurve && _Stage <= 3 && !_IsBonus)
         {
             animationCurve = _TurnNormal[0]._animationCurve;
-            TimeSetECECECECEC -= 0.2f;
-            Duratinon = TimeSetECECECECEC;
-            if (Duratinon < 2)
+            _DurationEasyTurn -= 0.2f;
+            Duration = _DurationEasyTurn;
+            if (Duration < 2)
             {
-                Duratinon = 2;
+                Duration = 2;
             }
             angleTo = 360;
         }
-        int count = KnifeAnglea.Count;
-        if (_Stage <= 10 && KnifeAnglea.Count > 1)
+        int count = KnifeAngle.Count;
+        if (_Stage <= 10 && KnifeAngle.Count > 1)
         {
             for (int i = 0; i < count; i++)
             {
-                KnifeAnglea.Remove(KnifeAnglea[KnifeAnglea.Count - 1]);
+                KnifeAngle.Remove(KnifeAngle[KnifeAngle.Count - 1]);
             };
         }
-        circle.SpawnCircle(Health, animationCurve, Duratinon, layer, angleTo, allAngle, _KnifePrefabs, AppleAnglea, CoinPrefabs, style, KnifeAnglea, _BombPrefabs);
+        circle.SpawnCircle(Health, animationCurve, Duration, layer, angleTo, allAngle, _KnifePrefabs, AppleAngle, CoinPrefabs, style, KnifeAngle, _BombPrefabs);
         return circle;
     }
     void Update()
@@ -709,8 +708,8 @@ public class GamePlayCTl : MonoBehaviour
         yield return new WaitForSeconds(time);
         layer++;
 
-        _CountToCallMeoMeo = 0;
-        _PointToCheckCallMeoMeo = Random.Range(2, 7);
+        _CountToSaveProgress = 0;
+        _PointToSaveProgress = Random.Range(2, 7);
 
         if (layer > 13)
         {
@@ -751,9 +750,9 @@ public class GamePlayCTl : MonoBehaviour
         {
 
 
-            Circle test = InstantiateCircle(new Vector3(vectorBornCircle.x, vectorBornCircle.y - 100, vectorBornCircle.z + 250), _Turn);
+            Circle nextCircle = InstantiateCircle(new Vector3(vectorBornCircle.x, vectorBornCircle.y - 100, vectorBornCircle.z + 250), _Turn);
 
-            AllCircles.Add(test);
+            AllCircles.Add(nextCircle);
             if (_Stage == 3)
             {
                 if (_KnifeTangThemShowCurrent != null)
@@ -912,8 +911,8 @@ public class GamePlayCTl : MonoBehaviour
         _IsHaveKnifeTangThem = false;
         _CheckIfClickContinue = false;
 
-        _CountToCallMeoMeo = 0;
-        _PointToCheckCallMeoMeo = Random.Range(2, 7);
+        _CountToSaveProgress = 0;
+        _PointToSaveProgress = Random.Range(2, 7);
 
         _cameraFl.ResetCam();
         _Coc.transform.position = _TranChuyenCoc.position;
@@ -946,7 +945,7 @@ public class GamePlayCTl : MonoBehaviour
         }
         _CircleCurrent = null;
         AllCircles.Clear();
-        TimeSetECECECECEC = 3;
+        _DurationEasyTurn = 3;
         PlayTween(ALltweenWhenStart);
     }
 
@@ -1365,10 +1364,10 @@ public class GamePlayCTl : MonoBehaviour
         {
             score = 1;
             circle.TakeKnife(knife, pos, score);
-            _CountToCallMeoMeo++;
-            if (_CountToCallMeoMeo >= _PointToCheckCallMeoMeo)
+            _CountToSaveProgress++;
+            if (_CountToSaveProgress >= _PointToSaveProgress)
             {
-                _CountToCallMeoMeo = -100;
+                _CountToSaveProgress = -100;
 
                 if (LormeTix.Bridge.BridgeController.instance != null)
                 {
@@ -1478,12 +1477,12 @@ public class GamePlayCTl : MonoBehaviour
     public void RateUs()
     {
         _PnRateUs.SetActive(false);
-        var even = new UnityEvent();
-        even.AddListener(() =>
+        var events = new UnityEvent();
+        events.AddListener(() =>
         {
             Func.instance.Rate = 1;
         });
-        LormeTix.Bridge.BridgeController.instance.RateGame(even);
+        LormeTix.Bridge.BridgeController.instance.RateGame(events);
 
         PlayTween(uITweeners);
     }

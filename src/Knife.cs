@@ -84,11 +84,11 @@ public class Knife : MonoBehaviour
             _ObjectHitBeforeClickContinue = collision.gameObject;
             _rigi.constraints = RigidbodyConstraints.None;
             var _dir = UnityEngine.Random.Range(180f, 360f);
-            Vector3 _ab = new Vector3(UnityEngine.Random.Range(0f, 180f), _dir, _dir);
-            _rigi.angularVelocity = _ab;
+            Vector3 _spin = new Vector3(UnityEngine.Random.Range(0f, 180f), _dir, _dir);
+            _rigi.angularVelocity = _spin;
 
-            Vector3 _Dir = new Vector3(UnityEngine.Random.Range(-1.0f, 1.1f), UnityEngine.Random.Range(-1f, 1f), -1f) * 10;
-            _rigi.AddForce(_Dir * 2, ForceMode.Impulse);
+            Vector3 _force = new Vector3(UnityEngine.Random.Range(-1.0f, 1.1f), UnityEngine.Random.Range(-1f, 1f), -1f) * 10;
+            _rigi.AddForce(_force * 2, ForceMode.Impulse);
             _collider.enabled = false;
             _rigi.useGravity = true;
 
@@ -100,7 +100,7 @@ public class Knife : MonoBehaviour
             //effect hit knife
             ParticleSystem ef = _EffectHitKnife.Spawn(ObjectPool._instance.transform, contact.point);
             ef.Play();
-            StartCoroutine(RecyCle(ef.duration, ef.gameObject));
+            StartCoroutine(RecycleEffect(ef.duration, ef.gameObject));
             Recycle();
             //Bom
             Bomb bomb = collision.gameObject.GetComponent<Bomb>();
@@ -115,7 +115,7 @@ public class Knife : MonoBehaviour
             {
                 Handheld.Vibrate();
             }
-            TrangeLayerKnife(17); //Layer Miss
+            ChangeLayerKnife(17); //Layer Miss
 
         }
         else if (collision.gameObject.tag == "Wall" && !_IsHitKnife)
@@ -175,7 +175,7 @@ public class Knife : MonoBehaviour
         }
     }
 
-    IEnumerator RecyCle(float time, GameObject gb)
+    IEnumerator RecycleEffect(float time, GameObject gb)
     {
         yield return new WaitForSeconds(1f);
         gb.Recycle();
@@ -205,7 +205,7 @@ public class Knife : MonoBehaviour
         {
             _Trail.gameObject.SetActive(false);
         }
-        TrangeLayerKnife(8);
+        ChangeLayerKnife(8);
 
     }
     public void Shot(float Force)
@@ -247,7 +247,7 @@ public class Knife : MonoBehaviour
         this.transform.SetParent(transform);
         _rigi.useGravity = true;
         _IsHitWall = true;
-        //Trange Layer
+        //Change Layer
         gameObject.layer = 8;
     }
 
@@ -260,20 +260,20 @@ public class Knife : MonoBehaviour
         _rigi.isKinematic = false;
 
         float _dir = UnityEngine.Random.Range(-45f, 45f);
-        Vector3 _ab = new Vector3(_dir, 0f, _dir);
+        Vector3 _spin = new Vector3(_dir, 0f, _dir);
         _rigi.constraints = RigidbodyConstraints.None;
-        _rigi.angularVelocity = _ab;
+        _rigi.angularVelocity = _spin;
 
-        Vector3 _Dir = new Vector3(UnityEngine.Random.Range(-1.0f, 1.1f), 0f, UnityEngine.Random.Range(-1f, 1.1f)) * 5;
-        _rigi.AddForce(_Dir, ForceMode.Impulse);
+        Vector3 _force = new Vector3(UnityEngine.Random.Range(-1.0f, 1.1f), 0f, UnityEngine.Random.Range(-1f, 1.1f)) * 5;
+        _rigi.AddForce(_force, ForceMode.Impulse);
         _collider.enabled = false;
         _rigi.useGravity = true;
         Recycle();
-        //LAYER MISSSSSSSSSSSSSSSSS
-        TrangeLayerKnife(17);
+        //Layer Miss
+        ChangeLayerKnife(17);
     }
 
-    void TrangeLayerKnife(int layer)
+    void ChangeLayerKnife(int layer)
     {
         gameObject.layer = layer;
         for (int i = 0; i < transform.childCount; i++)
@@ -331,7 +331,7 @@ public class Knife : MonoBehaviour
         {
             _EffectCBNew.SetActive(false);
         }
-        TrangeLayerKnife(8);
+        ChangeLayerKnife(8);
 
     }
     IEnumerator _Recycle()
@@ -412,11 +412,11 @@ public class Knife : MonoBehaviour
         _rigi.constraints = RigidbodyConstraints.None;
 
         var _dir = UnityEngine.Random.Range(180f, 360f);
-        Vector3 _ab = new Vector3(UnityEngine.Random.Range(0f, 180f), _dir, _dir);
-        _rigi.angularVelocity = _ab;
+        Vector3 _spin = new Vector3(UnityEngine.Random.Range(0f, 180f), _dir, _dir);
+        _rigi.angularVelocity = _spin;
 
-        Vector3 _Dir = new Vector3(UnityEngine.Random.Range(-1.0f, 1.1f), UnityEngine.Random.Range(-1f, 1f), -1f) * 10;
-        _rigi.AddForce(_Dir * 2, ForceMode.Impulse);
+        Vector3 _force = new Vector3(UnityEngine.Random.Range(-1.0f, 1.1f), UnityEngine.Random.Range(-1f, 1f), -1f) * 10;
+        _rigi.AddForce(_force * 2, ForceMode.Impulse);
         _collider.enabled = false;
         _rigi.useGravity = true;
 
@@ -428,7 +428,7 @@ public class Knife : MonoBehaviour
         //effect hit knife
         ParticleSystem ef = _EffectHitKnife.Spawn(ObjectPool._instance.transform, transform.position);
         ef.Play();
-        StartCoroutine(RecyCle(ef.duration, ef.gameObject));
+        StartCoroutine(RecycleEffect(ef.duration, ef.gameObject));
         Recycle();
 
         //Bom

@@ -93,7 +93,7 @@ public class MainMenu : MonoBehaviour
 
     //Effect
     float[] _Time = { 5.0f, 10.0f, 15.0f, 30.0f };
-    IEnumerator _ecec()
+    IEnumerator _SpawnTest()
     {
         while (true)
         {

@@ -188,11 +188,11 @@ public class Mision : MonoBehaviour
 			List<MissionType> _AllMissionDailyListEnum = System.Enum.GetValues(typeof(MissionType)).Cast<MissionType>().ToList();
 			for (int i = 0; i < Func.instance.MissionDaily.Count; i++)
 			{
-				foreach (MissionType _killmonster in _AllMissionDailyListEnum)
+				foreach (MissionType _typeM in _AllMissionDailyListEnum)
 				{
-					if (Func.instance.MissionDaily[i] == _killmonster.ToString())
+					if (Func.instance.MissionDaily[i] == _typeM.ToString())
 					{
-						_AllMissionDaily.Add(_killmonster);
+						_AllMissionDaily.Add(_typeM);
 					}
 				}
 			}

@@ -36,7 +36,7 @@ public class ShopKnife : MonoBehaviour
 
     private int IdUnLock;
     private int CoinMustPay = 250;
-    private int idefault = -1;
+    private int _PageNow = -1;
     private int[] Coin = new int[] { 250,250,500,500,1000 };
     // Start is called before the first frame update
     List<ID> _AllKnifeShowEndGame = new List<ID>();
@@ -149,11 +149,11 @@ public class ShopKnife : MonoBehaviour
 
     public void SetCoinMustGetWeapon(int i, Transform trans)
     {
-        if(i == idefault)
+        if(i == _PageNow)
         {
             return;
         }
-        idefault = i;
+        _PageNow = i;
         if (i == 1 || i == 2 || i == 7 || i == 8)
         {
             _BtnUnLock.SetActive(false);
@@ -225,10 +225,10 @@ public class ShopKnife : MonoBehaviour
         List<BtnKnifeInShop> ListRandom = new List<BtnKnifeInShop>();
         for (int j = 0; j < _TranParentRandom.childCount; j++)
         {
-            BtnKnifeInShop btnRadom = _TranParentRandom.GetChild(j).GetComponent<BtnKnifeInShop>();
-            if (!Func.instance.Weapon.Contains(btnRadom.ID) && !btnRadom._IsVip)
+            BtnKnifeInShop btnRandom = _TranParentRandom.GetChild(j).GetComponent<BtnKnifeInShop>();
+            if (!Func.instance.Weapon.Contains(btnRandom.ID) && !btnRandom._IsVip)
             {
-                ListRandom.Add(btnRadom);
+                ListRandom.Add(btnRandom);
             }
         }
         if(ListRandom.Count == 0)

@@ -5,7 +5,6 @@ using UnityEngine;
 public class ObjectPool : MonoBehaviour
 {
     public static ObjectPool _instance;
-    public static ObjectPool instance { get { return _instance; } }
 
     readonly Dictionary<GameObject, List<GameObject>> recycled = new Dictionary<GameObject, List<GameObject>>();
     readonly Dictionary<GameObject, GameObject> prefabOf = new Dictionary<GameObject, GameObject>();

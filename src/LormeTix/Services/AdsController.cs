@@ -117,7 +117,7 @@ namespace LormeTix.Services
             var tempArr = bannerValue.Split('-');
             foreach(var item in tempArr)
             {
-                AdType type = this.GetType(item);
+                AdType type = GetAdType(item);
                 switch (type)
                 {
                     case AdType.Admob:
@@ -140,7 +140,7 @@ namespace LormeTix.Services
             var tempArr2 = interValue.Split('-');
             foreach (var item in tempArr2)
             {
-                AdType type = this.GetType(item);
+                AdType type = GetAdType(item);
                 switch (type)
                 {
                     case AdType.Admob:
@@ -163,7 +163,7 @@ namespace LormeTix.Services
             var tempArr3 = rewardValue.Split('-');
             foreach (var item in tempArr3)
             {
-                AdType type = this.GetType(item);
+                AdType type = GetAdType(item);
                 switch (type)
                 {
                     case AdType.Admob:
@@ -184,7 +184,7 @@ namespace LormeTix.Services
             }
         }
 
-        private AdType GetType(string input)
+        private AdType GetAdType(string input)
         {
             if(input.Equals("ADMOB"))
             {
