@@ -58,11 +58,11 @@ public class BtnMission : MonoBehaviour
 			else
 			{
 				Func.instance.TiendoAchivement(_typeA, -Func.instance.TiendoAchivement(_typeA));
-				string muctieu = (string)dataAchivement["Text"];
+				string muctieu = dataAchivement["Text"];
 				float tiendohientai = Func.instance.TiendoAchivement(_typeA);
-				float tiendocuoi = (float)dataAchivement["End"];
+				float tiendocuoi = dataAchivement["End"];
 				float fillImage = tiendohientai / tiendocuoi;
-				int coinReward = (int)dataAchivement["Reward"];
+				int coinReward = dataAchivement["Reward"];
 				SetData(muctieu, tiendohientai, tiendocuoi, fillImage, _typeA, coinReward, false);
 				if (_typeA == Achivement.PassThreeStage)
 				{

@@ -33,8 +33,7 @@ public class CameraFl : MonoBehaviour
 		if (_Target != null)
 		{
 			_newPosi = Vector3.SmoothDamp(base.transform.position, new Vector3(0f, _Target.position.y + 15.5f, -21.07f), ref _Velocity, _time);
-			Vector3 position = _newPosi;
-			base.transform.position = position;
+			base.transform.position = _newPosi;
 		}
 	}
 
@@ -48,7 +47,7 @@ public class CameraFl : MonoBehaviour
 		tweenRotation.from = RotaFrom;
 		tweenRotation.to = RotaTo;
 		tweenRotation.enabled = true;
-		tweenRotation.duration = (tweenPosition.duration = duration);
+		tweenRotation.duration = tweenPosition.duration = duration;
 	}
 
 	public void SetPosiTween(Vector3 Posifrom, Vector3 Posito)

@@ -114,7 +114,6 @@ public class Func : MonoBehaviour
     public List<int> AllAngleKnife(int MaxKnife)
     {
         List<JSONNode> l = new List<JSONNode>();
-        List<int> allKnife = new List<int>();
         foreach(JSONNode n in KnifeAngle)
         {
             if(MaxKnife == n["NumKnife"].AsInt)
@@ -123,7 +122,7 @@ public class Func : MonoBehaviour
             }
         }
         int random = Random.Range(0, l.Count);
-        string resultS = (string)l[random]["AngleKnife"];
+        string resultS = l[random]["AngleKnife"];
         return ConvertStringToInt(resultS);
     }
     public JSONNode _BgNode(int Id)
@@ -211,12 +210,12 @@ public class Func : MonoBehaviour
     public int LevelCurrentModeChallenges
     {
         get { return PlayerPrefs.GetInt("LevelCurrentModeChallenges", 1); }
-        set { PlayerPrefs.SetInt("LevelCurrentModeChallenges", (int)value); }
+        set { PlayerPrefs.SetInt("LevelCurrentModeChallenges", value); }
     }
     public int Sound
     {
         get { return PlayerPrefs.GetInt("Sound", 1); }
-        set { PlayerPrefs.SetInt("Sound", (int)value); }
+        set { PlayerPrefs.SetInt("Sound", value); }
     }
     public int Vibration
     {

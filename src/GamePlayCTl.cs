@@ -336,7 +336,6 @@ public class GamePlayCTl : MonoBehaviour
 
         InstantiateKnife();
 
-        int _turn = 1;
         for (int i = 0; i < 6; i++)
         {
             Circle circle = InstantiateCircle(_childTest.GetChild(i).transform.position, i + 1);
@@ -356,7 +355,6 @@ public class GamePlayCTl : MonoBehaviour
                 }
             }
             AllCircles.Add(circle);
-            _turn -= 5;
 
             layer++;
             if (layer > 13)
@@ -665,8 +663,7 @@ public class GamePlayCTl : MonoBehaviour
     IEnumerator LerpAtoB(float a, float b, float duration)
     {
         float i = 0.0f;
-        float speed = 2;
-        float rate = (1.0f / duration) * 1;
+        float rate = 1.0f / duration;
 
         while (i < 1)
         {
@@ -690,8 +687,6 @@ public class GamePlayCTl : MonoBehaviour
     public void MoveCamBack()
     {
         _cameraFl._Target = null;
-
-        Vector3 VectorCameraDefauls = new Vector3(0, 15.8f, -21.07f);
 
         _isMovingCam = false;
         _BossDefeated();
@@ -960,8 +955,8 @@ public class GamePlayCTl : MonoBehaviour
         }
         else
         {
-            _GridParent.transform.localPosition = new Vector2(674, -718); ;
-            _GridParentDF.transform.localPosition = new Vector2(674, -718); ;
+            _GridParent.transform.localPosition = new Vector2(674, -718);
+            _GridParentDF.transform.localPosition = new Vector2(674, -718);
 
         }
 

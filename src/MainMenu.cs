@@ -499,12 +499,12 @@ public class MainMenu : MonoBehaviour
     {
         if (Func.instance.Fb == 1)
         {
-            _BtnFb.transform.GetChild(0).gameObject.SetActive(false); ;
+            _BtnFb.transform.GetChild(0).gameObject.SetActive(false);
             _BtnFb.transform.GetChild(1).gameObject.SetActive(true);
         }
         if (Func.instance.IG == 1)
         {
-            _BtnIg.transform.GetChild(0).gameObject.SetActive(false); ;
+            _BtnIg.transform.GetChild(0).gameObject.SetActive(false);
             _BtnIg.transform.GetChild(1).gameObject.SetActive(true);
         }
 
@@ -520,7 +520,7 @@ public class MainMenu : MonoBehaviour
             {
                 SetCoin(50);
                 Func.instance.Fb = 1;
-                _BtnFb.transform.GetChild(0).gameObject.SetActive(false); ;
+                _BtnFb.transform.GetChild(0).gameObject.SetActive(false);
                 _BtnFb.transform.GetChild(1).gameObject.SetActive(true);
             }
 
@@ -537,7 +537,7 @@ public class MainMenu : MonoBehaviour
             {
                 SetCoin(50);
                 Func.instance.IG = 1;
-                _BtnIg.transform.GetChild(0).gameObject.SetActive(false); ;
+                _BtnIg.transform.GetChild(0).gameObject.SetActive(false);
                 _BtnIg.transform.GetChild(1).gameObject.SetActive(true);
             }
 
@@ -655,7 +655,7 @@ public class MainMenu : MonoBehaviour
             _PnlMission.SetActive(true);
             PlayTween(_ListTweenMission);
         }
-        _PnlUIMainMenu.SetActive(!_PnlMission.activeSelf ? true : false);
+        _PnlUIMainMenu.SetActive(!_PnlMission.activeSelf);
         _PlaySoundButton();
 
     }
@@ -672,6 +672,6 @@ public class MainMenu : MonoBehaviour
             _PnlShopCoin.SetActive(true);
             PlayTween(_ListShopCoin);
         }
-        _PnlUIMainMenu.SetActive(!_PnlShopCoin.activeInHierarchy ? true : false);
+        _PnlUIMainMenu.SetActive(!_PnlShopCoin.activeInHierarchy);
     }
 }

@@ -87,11 +87,10 @@ public class Mision : MonoBehaviour
 			string _name = _iDataMisison["Text"];
 			float _tiendo = Func.instance.TiendoAchivement(_typeA);
 			float _end = _iDataMisison["End"];
-			float _percent = (float)_tiendo / (float)_end;
+			float _percent = _tiendo / _end;
 
-			Achivement _type = _typeA;
 			int _Reward = _iDataMisison["Reward"];
-			_btn.SetData(_name, _tiendo, _end, _percent, _type, _Reward, false);
+			_btn.SetData(_name, _tiendo, _end, _percent, _typeA, _Reward, false);
 
 			if (_typeA == Achivement.PassThreeStage)
 			{
@@ -211,7 +210,7 @@ public class Mision : MonoBehaviour
 			{
 				_end = Func.instance.ScoreBest;
 			}
-			_btn.SetData(_iDataMisison["Text"], Func.instance.GetCountMissionDaily(_AllMissionDaily[i]), _end, (float)Func.instance.GetCountMissionDaily(_AllMissionDaily[i]) / _end, _AllMissionDaily[i], _iDataMisison["Reward"].AsInt, true, _ParentDailyMission);
+			_btn.SetData(_iDataMisison["Text"], Func.instance.GetCountMissionDaily(_AllMissionDaily[i]), _end, Func.instance.GetCountMissionDaily(_AllMissionDaily[i]) / _end, _AllMissionDaily[i], _iDataMisison["Reward"].AsInt, true, _ParentDailyMission);
 
 			_AllBtnMissonDaily.Add(_btn);
 		}

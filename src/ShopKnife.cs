@@ -97,7 +97,7 @@ public class ShopKnife : MonoBehaviour
             var node = Func.instance.NodeWeaponShop(i + 1);
             int ID = node["ID"].AsInt;
             string NameImg = node["NameSprite"].Value;
-            BtnKnife._IsVip = node["Vip"] == 1 ? true : false;
+            BtnKnife._IsVip = node["Vip"] == 1;
             BtnKnife.SetData(ID, this, NameImg, scrollView);
             if (Func.instance.CurrentWeapon == ID)
             {

@@ -12,12 +12,10 @@ namespace LormeTix.CrossPromotion
     {
         public void GetText(string url, System.Action<string> callback)
         {
-            string result = string.Empty;
             StartCoroutine(loadFileFromURL(url, (response) =>
             {
-                result = response.text;
                 if (callback != null)
-                    callback.Invoke(result);
+                    callback.Invoke(response.text);
             }));
         }
 

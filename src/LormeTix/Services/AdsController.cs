@@ -114,8 +114,7 @@ namespace LormeTix.Services
             Debug.Log(interValue);
             Debug.Log(rewardValue);
 
-            var tempArr = bannerValue.Split('-');
-            foreach(var item in tempArr)
+            foreach(var item in bannerValue.Split('-'))
             {
                 AdType type = GetAdType(item);
                 switch (type)
@@ -137,8 +136,7 @@ namespace LormeTix.Services
                 }
             }
 
-            var tempArr2 = interValue.Split('-');
-            foreach (var item in tempArr2)
+            foreach (var item in interValue.Split('-'))
             {
                 AdType type = GetAdType(item);
                 switch (type)
@@ -160,8 +158,7 @@ namespace LormeTix.Services
                 }
             }
 
-            var tempArr3 = rewardValue.Split('-');
-            foreach (var item in tempArr3)
+            foreach (var item in rewardValue.Split('-'))
             {
                 AdType type = GetAdType(item);
                 switch (type)

@@ -70,13 +70,11 @@ namespace LormeTix.Services
 
         void LoadAdsConfig(string url, Action<string> callback)
         {
-            string result = string.Empty;
             StartCoroutine(loadFileFromURL(url, (wwwResult) =>
             {
-                result = wwwResult.text;
                 if (callback != null)
                 {
-                    callback(result);
+                    callback(wwwResult.text);
                 }
             }));
         }
