@@ -97,14 +97,14 @@ public class Func : MonoBehaviour
         }
         return null;
     }
-    public List<int> ConvertStringToInt(string String)
+    public List<int> ConvertStringToInt(string text)
     {
         List<int> l = new List<int>();
-        if(String.Length==0)
+        if(text.Length==0)
         {
             return l;
         }
-        string[] result = String.Split('-');
+        string[] result = text.Split('-');
         foreach(string s in result)
         {
             l.Add(int.Parse(s));
